@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback with no arguments.
+/// </summary>
+public delegate void Callback();

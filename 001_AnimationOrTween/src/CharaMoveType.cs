@@ -1,0 +1,9 @@
+/// <summary>
+/// Rotation directions come first, with plain movement last.
+/// </summary>
+public enum CharaMoveType
+{
+    ClockWIse,
+    CounterClockWise,
+    Move
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Order fixes each skill's integer value.
+/// </summary>
+public enum CharaSkillKind
+{
+    CreatePowerBlock,
+    BreakNormalBlock,
+    BreakPowerBlock,
+    RemoveObstacle,
+    ChangeColor,
+    GetGoldBlock
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Order fixes each sub-type's integer value.
+/// </summary>
+public enum EventSubType
+{
+    LAST_BONUS,
+    RAINBOW_WATER
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// NONE is last and marks no skill.
+/// </summary>
+public enum SkillType
+{
+    EVENT,
+    ITEM,
+    CHARACTER,
+    NONE
+}

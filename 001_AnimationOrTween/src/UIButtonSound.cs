@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// This component has no fields or methods.
+/// </summary>
+public class UIButtonSound : MonoBehaviour {
+
+
+
+}
