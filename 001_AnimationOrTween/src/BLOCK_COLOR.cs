@@ -1,5 +1,5 @@
 /// <summary>
-/// NULL is the last value and marks no colour; C1 to C6 are 0 to 5.
+/// NULL marks no colour and MAX follows it; C1 to C6 are 0 to 5.
 /// </summary>
 public enum BLOCK_COLOR
 {
@@ -9,5 +9,6 @@ public enum BLOCK_COLOR
     C4,
     C5,
     C6,
-    NULL
+    NULL,
+    MAX
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// NULL marks an absent block type and stays last.
+/// NULL marks an absent block type; MAX follows it and sizes the per-type spawn arrays.
 /// </summary>
 public enum BLOCK_TYPE
 {
@@ -10,5 +10,6 @@ public enum BLOCK_TYPE
     GUARD,
     QUESTION,
     GOAL,
-    NULL
+    NULL,
+    MAX
 }

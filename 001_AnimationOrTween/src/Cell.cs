@@ -764,7 +764,7 @@ public class Cell {
 	/// goal the tile also gains gold unless a rotten block sits on it or the cell is part of a
 	/// current match.
 	/// </summary>
-	public void DestroyBox( Cell targetCell, bool isPerforPower  )
+	public void DestroyBox( Cell targetCell = null, bool isPerforPower = true )
 	{
 		if( markedForDestroy == true )
 		{
@@ -877,7 +877,7 @@ public class Cell {
         {
             tile.imgMark.SetSprite("DOTLINE");
         }
-		else if( type == MarkType.Color )
+		else if( type == MarkType.SkillTarget )
         {
             tile.imgMark.SetSprite("skill_target");
         }

@@ -27,6 +27,7 @@ public class BreakInfo
 	public bool isChangeTileDurability   = false;		// 내구도 변경됨
 
 	public bool isChangeJellyCount       = false;		// 젤리가 하나라도 파괴됐는가?
+	public bool isBreakJelly             = false;
 
 	/// <summary>
 	/// Puts every field back to its initializer value.
@@ -48,6 +49,7 @@ public class BreakInfo
 		info.isChangeTileDurability  = false;
 
 		info.isChangeJellyCount      = false;
+		info.isBreakJelly            = false;
 	}
 
 	/// <summary>
@@ -66,5 +68,6 @@ public class BreakInfo
 		to.tileType                = from.tileType;
 		to.isChangeTileDurability  = from.isChangeTileDurability;
 		to.isChangeJellyCount      = from.isChangeJellyCount;
+		to.isBreakJelly            = from.isBreakJelly;
 	}
 }

@@ -465,7 +465,7 @@ public class Character : MonoBehaviour
 		
 		int faceIndex = 0;
 		
-		if (aniData.faceOutType == FaceOutType.FIXED)
+		if (aniData.faceOutType == FaceOutType.ONE)
 		{
 			faceIndex = 0;
 		}

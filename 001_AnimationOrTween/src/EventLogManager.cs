@@ -46,10 +46,10 @@ public class EventLogManager : MonoBehaviour
 	// onLogin
 	public void OnLogin(string mid, bool isGuest){
 		Debug.Log("EventLogManager OnLogin");
-		// Guests log in as GUG and everyone else as CUG.
-		Growthy.Growthy.UserLoginType userType = Growthy.Growthy.UserLoginType.CUG;
+		// Guests log in as guests and everyone else as LINE users.
+		Growthy.Growthy.UserLoginType userType = Growthy.Growthy.UserLoginType.UserLoginTypeLine;
 		if(isGuest) {
-			userType = Growthy.Growthy.UserLoginType.GUG;
+			userType = Growthy.Growthy.UserLoginType.UserLoginTypeGuest;
 		}
 		Growthy.Growthy.setLoginUser(mid, userType);
 		Growthy.Growthy.start();

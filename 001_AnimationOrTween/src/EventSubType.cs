@@ -4,5 +4,6 @@
 public enum EventSubType
 {
     LAST_BONUS,
+    SHOT_XTYPE_BULLET = LAST_BONUS,
     RAINBOW_WATER
 }

@@ -45,7 +45,7 @@ public class GachaManager : MonoBehaviour {
 		}
 		
 		// An owned character becomes a Badge and keeps its other fields.
-		if (resultData.itemType == RandomBoxData.ItemType.Character) {
+		if (resultData.itemType == RandomBoxData.ItemType.Char) {
 			if( PlayerInfo.instance.IsCharaBelongTo(resultData.charId, resultData.costumeId) == true )
 			{
 				Debug.Log("GetRandomBoxItem HasCharacter change to Badge " + resultData.charId + " " + resultData.costumeId);

@@ -47,7 +47,7 @@ public class GachaSlot : MonoBehaviour {
             imgName = GetSpriteName(randomBoxitemCode, data.itemType, data.charId, data.costumeId, data.itemCode);
             textName = GetItemName(randomBoxitemCode, data.itemType, data.charId, data.itemCode);
         }
-        else if (data.itemType == RandomBoxData.ItemType.Character)
+        else if (data.itemType == RandomBoxData.ItemType.Char)
         {
             sprite = imgChar;
             imgName = GetSpriteName(randomBoxitemCode, data.itemType, data.charId, data.costumeId, data.itemCode);
@@ -78,7 +78,7 @@ public class GachaSlot : MonoBehaviour {
     public static string GetSpriteName(string randomBoxitemCode, RandomBoxData.ItemType type, int charId, int costumeId, string itemCode)
     {
         Debug.Log("test GetSpriteName " + type);
-        if (type == RandomBoxData.ItemType.Character)
+        if (type == RandomBoxData.ItemType.Char)
         {
             return CharacterDefine.CharacterImage(charId, costumeId);
         }
@@ -162,7 +162,7 @@ public class GachaSlot : MonoBehaviour {
         if (randomBoxData == null) {
             return;
         }
-        if (randomBoxData.itemType == RandomBoxData.ItemType.Character) {
+        if (randomBoxData.itemType == RandomBoxData.ItemType.Char) {
             UIMgr.instance.ShowPanel(UI_VIEW.CHARACTER_INFO, null, null);
             UIpnlCharaInfo pnl = UIMgr.instance.GetpnlView(UI_VIEW.CHARACTER_INFO) as UIpnlCharaInfo;
             pnl.SetInfos(randomBoxData.charId, randomBoxData.costumeId);

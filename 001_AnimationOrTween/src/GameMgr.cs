@@ -1250,7 +1250,7 @@ public class GameMgr : MonoBehaviour
     /// isEvent switches off the normal flow (hints, win check, move notice). isInput separately
     /// allows input during an event. Character bubbles are hidden for the whole event.
     /// </summary>
-    public void SetEventMode(bool isEvent, bool isInput)
+    public void SetEventMode(bool isEvent, bool isInput = false)
     {
         _isEventMode = isEvent;
         _isInput = isInput;       
@@ -1547,7 +1547,7 @@ public class GameMgr : MonoBehaviour
     {
         switch (eventKind)
         {
-            case AniTrggerEvent.StartContinueMakeBlock:
+            case AniTrggerEvent.ContinueMakeBlock:
                 ContinueMakeBlock();
                 break;
             case AniTrggerEvent.EndContinueMakeBlock:
@@ -1774,7 +1774,7 @@ public class GameMgr : MonoBehaviour
         // Largest pattern first so a five-match claims its cells before a smaller pattern uses
         // them. isActive is cleared on the NORMAL pass, so each cell is checked once per
         // activation.
-        for (MATCH_TYPE matchType = MATCH_TYPE.FIVE_MATCH; matchType >= MATCH_TYPE.NORMAL; matchType--)
+        for (MATCH_TYPE matchType = MATCH_TYPE.FIVE_MATCH; matchType >= MATCH_TYPE.THREE_MATCH; matchType--)
         {
             for (int x = 0; x < boardWidth; ++x)
             {
@@ -1784,7 +1784,7 @@ public class GameMgr : MonoBehaviour
                     {
                         MatchCondition.CheckPattern(matchType, x, y);
                     }
-                    if (matchType == MATCH_TYPE.NORMAL)
+                    if (matchType == MATCH_TYPE.THREE_MATCH)
                     {
                         _board[x, y].isActive = false;
                     }
@@ -3858,7 +3858,7 @@ public class GameMgr : MonoBehaviour
     /// </summary>
     private bool IsEndMoveCount()
     {
-        if (winInfo.type == GameType.TURN)
+        if (winInfo.type == GAME_TYPE.MOVE)
         {
             if (winInfo.allowMoves <= InGameData.GetMove())
             {
@@ -3977,14 +3977,13 @@ public class GameMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// The ten special goals are read as BREAK_SPECIAL.LOCK + i, so those enum values must stay
-    /// consecutive and in the order the array uses.
+    /// The ten special goals are read as (BREAK_SPECIAL)i, so the array follows the enum's order.
     /// </summary>
     private bool IsGoalBreakSpecials()
     {
         for (int i = 0; i < 10; ++i)
         {
-            if (winInfo.breakSpecials[i] > GetBreakSpecialCount(BREAK_SPECIAL.LOCK + i))
+            if (winInfo.breakSpecials[i] > GetBreakSpecialCount((BREAK_SPECIAL)i))
             {
                 return false;
             }
@@ -4128,8 +4127,8 @@ public class GameMgr : MonoBehaviour
         {
             if (winInfo.breakSpecials[i] > 0)
             {
-                int count = GetBreakSpecialCount(BREAK_SPECIAL.LOCK + i);
-                AddBreakSpecial(BREAK_SPECIAL.LOCK + i, winInfo.breakSpecials[i] - count);                
+                int count = GetBreakSpecialCount((BREAK_SPECIAL)i);
+                AddBreakSpecial((BREAK_SPECIAL)i, winInfo.breakSpecials[i] - count);                
             }
         }
     }

@@ -305,7 +305,7 @@ public static class InGameData
                 AddBreakBlcokTypeCount(breakInfo.blockType, 1);
                 // Circle and cross blocks count toward both their own color tally and the normal
                 // color tally.
-                if (breakInfo.blockType == BLOCK_TYPE.FORK_KNIFE ||
+                if (breakInfo.blockType == BLOCK_TYPE.NORMAL ||
                     breakInfo.blockType == BLOCK_TYPE.CIRCLE ||
                     breakInfo.blockType == BLOCK_TYPE.CROSS)
                     AddBreakNormalCount(breakInfo.blockColor, 1);

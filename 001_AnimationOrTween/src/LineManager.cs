@@ -442,6 +442,17 @@ public class LineManager : MonoBehaviour {
 		}, dataModel);
 	}
 
+	public void GetProductsInfo(){
+		if(instance.testLogin) return;
+		string transactionId = random.Next (0, 100000000).ToString () ;
+		LGUnityRequestDataModel dataModel = new LGUnityRequestDataModel();
+		dataModel.serviceId = "getProductsInfo";
+		dataModel.transactionId = transactionId;
+		behavior.callNative((string aParam) => {
+			callback_getProductsInfo(aParam);
+		}, dataModel);
+	}
+
 	public void callback_getProductsInfo(string aParam){
 		// The product list is cleared first so that a reload replaces the entries. Re-adding the
 		// same p_code would make Add throw.

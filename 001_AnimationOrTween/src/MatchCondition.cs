@@ -217,7 +217,7 @@ public class MatchCondition : MonoBehaviour
                                         , List<Cell> linkedBlocksX, List<Cell> linkedBlocksY)
     {
         bool bMatched = false;
-        if (matchType == MATCH_TYPE.NORMAL)
+        if (matchType == MATCH_TYPE.THREE_MATCH)
         {
             if ((linkedBlocksX.Count > 1) || (linkedBlocksY.Count > 1))
             {

@@ -723,7 +723,7 @@ public class PlayerInfo
 			for (int i = 0; i < itemDatas.Count; i++)
 			{
 				RandomBoxData itemData = itemDatas[i];
-				if( itemData.itemType == rewardType.character )
+				if( itemData.itemType == RandomBoxData.ItemType.Char )
 				{
 					if( IsCharaBelongTo(itemData.charId, itemData.costumeId) == false )
 						return false;

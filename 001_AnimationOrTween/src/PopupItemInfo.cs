@@ -119,12 +119,12 @@ public class PopupItemInfo : UIPnlView {
         // item uses the item-code lookups.
         if(randomBoxitemCode == "R_Badge_01") {
             imgBadgeIcon.gameObject.SetActive(true);
-            lblName.text = TextDatas.GetRandomBoxItemName(randomBoxitemCode, RandomBoxData.ItemType.Badge, charId);
+            lblName.text = TextDatas.GetRandomBoxItemName(randomBoxitemCode, RandomBoxData.ItemType.Badge, charId, itemCode);
             badgeDescIndex %= 3;
             lblDesc.text = TextDatas.GetText(1020043);
             badgeDescIndex++;
 
-            imgBadgeIcon.spriteName = GachaSlot.GetSpriteName(randomBoxitemCode, RandomBoxData.ItemType.Badge, charId, 0);
+            imgBadgeIcon.spriteName = GachaSlot.GetSpriteName(randomBoxitemCode, RandomBoxData.ItemType.Badge, charId, 0, itemCode);
         } else {
             imgIcon.gameObject.SetActive(true);
             lblName.text = TextDatas.GetItemName(itemCode);

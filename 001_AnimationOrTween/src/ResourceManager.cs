@@ -8,7 +8,7 @@ using UnityEngine;
 public class ResourceManager : MonoBehaviour
 {
     static public ResourceManager instance;
-    public AssetFileLoader assetLoader;
+    public AssetFileLoader assetLoader = new AssetFileLoader();
 
     public Dictionary<string, Object> resSoundObjects = new Dictionary<string,Object>();
     public Dictionary<string, Object> resObjects = new Dictionary<string,Object>();

@@ -319,7 +319,7 @@ public class SkillMgr : MonoBehaviour
 			{
 				if(skill.targetCells[i].isBulletHit)
 				{
-					if(skill.targetCells[i].block.abilityType == BLOCK_A_TYPE.NORMAL)
+					if(skill.targetCells[i].block.abilityType == BLOCK_A_TYPE.GOLD)
 					{
 						skill.targetCells[i].DestroyBox();
 						score = skill.targetCells[i].GetScoreAfterDestroy(ScoreType.CHACTER_SKILL);

@@ -297,7 +297,7 @@ public class SpawnBlockMgr : MonoBehaviour
 		{
 			if(percent <= spawnData.abilityPercents[idx])
 			{
-				randAbil = (BLOCK_A_TYPE)((int)BLOCK_A_TYPE.NONE + idx);
+				randAbil = (BLOCK_A_TYPE)((int)BLOCK_A_TYPE.GOLD + idx);
 				break;
 			}
 		}

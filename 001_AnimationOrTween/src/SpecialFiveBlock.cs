@@ -18,7 +18,7 @@ public class SpecialFiveBlock : BlockDef {
     }
 
     public override bool PowerMatched(int posX1, int posY1, int posX2, int posY2, BLOCK_TYPE otherType) {
-        if (otherType == BLOCK_TYPE.FIVE) {
+        if (otherType == BLOCK_TYPE.NORMAL) {
             StartCoroutine(DoPowerMerge5(posX1, posY1, posX2, posY2));
             return true;
         }

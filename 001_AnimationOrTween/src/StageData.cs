@@ -141,7 +141,7 @@ public class SpawnInfo
 		}
 		// The NONE color gets a max count of 0, while -1 on every other entry is the value written
 		// for no limit.
-		info.colorMaxCounts[(int)BLOCK_COLOR.NONE] = 0;
+		info.colorMaxCounts[(int)BLOCK_COLOR.NULL] = 0;
 		
 		for (int i = 0; i < (int)BLOCK_ABILITY.MAX; i++)
 		{

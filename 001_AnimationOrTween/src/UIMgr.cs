@@ -393,7 +393,7 @@ public class UIMgr : MonoBehaviour {
 		isBackScreen = true;
 	}
 
-	public void OffBackScreen(bool isForceOff) {
+	public void OffBackScreen(bool isForceOff = true) {
 		if(backScreen != null) {
             if (isBackScreen)
             {

@@ -33,7 +33,7 @@ public class UIPnlFriend : UIPnlView
 
     public UIScrollView scrollView;
 
-    public ListGrid listGrid;
+    public BoxGrid listGrid;
 
     public List<string> itemDatas = new List<string>();
 

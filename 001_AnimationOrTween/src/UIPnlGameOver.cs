@@ -325,6 +325,6 @@ public class UIPnlGameOver : UIPnlView
 	
 	public void OnUpdateRankingInfo()
 	{
-		pnlStageRanking.SetInfo(updateUserPart:true);
+		pnlStageRanking.SetInfo(true);
 	}
 }

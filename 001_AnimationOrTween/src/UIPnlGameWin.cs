@@ -257,7 +257,7 @@ public class UIPnlGameWin : UIPnlView
 		
 		switch(rewardKind)
 		{
-		case RewardKind.HEART_1:
+		case RewardKind.HEART:
 			spriteName = "Reward_Heart";
 			break;
 		case RewardKind.RUBY:
@@ -442,6 +442,6 @@ public class UIPnlGameWin : UIPnlView
 	
 	public void OnUpdateRankingInfo()
 	{
-		pnlStageRanking.SetInfo(updateUserPart:true);
+		pnlStageRanking.SetInfo(true);
 	}
 }

@@ -22,7 +22,7 @@ public class UIPnlHeart : UIPnlView
 	bool _usePopup;
 
 	public UIScrollView scrollView;
-	public ListGrid listGrid;
+	public BoxGrid listGrid;
 	public System.Collections.Generic.List<string> itemDatas = new System.Collections.Generic.List<string> ();
 	public System.Collections.Generic.List<object> itemDatas_obj = new System.Collections.Generic.List<object> ();
 	

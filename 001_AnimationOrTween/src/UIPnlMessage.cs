@@ -28,7 +28,7 @@ public class UIPnlMessage : UIPnlView
 
 	private int mailListCount = 0;
 	public UIScrollView scrollView;
-	public ListGrid listGrid;
+	public BoxGrid listGrid;
 	public System.Collections.Generic.List<string> itemDatas = new System.Collections.Generic.List<string> ();
 	public System.Collections.Generic.List<object> itemDatas_obj = new System.Collections.Generic.List<object> ();
 	

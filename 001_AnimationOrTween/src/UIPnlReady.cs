@@ -882,7 +882,7 @@ public class UIPnlReady : UIPnlView
 		{
 			// 아이템 구입 팝업
 			PopupManager.instance.OpenPopup("ItemSale", "YesNo", string.Empty, 
-					string.Empty, code);	
+					string.Empty, code, null);	
 		}
 	}
 	

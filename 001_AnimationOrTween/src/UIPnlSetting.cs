@@ -209,7 +209,7 @@ public class UIPnlSetting : UIPnlView
 
 	void SetLanguage()
 	{
-		if (LanguageManager.setLang == LanguageManager.LANG.US)
+		if (LanguageManager.setLang == LanguageManager.LANG.ENGLISH)
 		{
 			imgLanguage.spriteName = "langguage_eng";
 			lblLanguage.text = "EN";

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class UIPnlShopGameItem : MonoBehaviour
 {
 	public UIScrollView scrollView;
-	public ListGrid listGrid;
+	public BoxGrid listGrid;
 
 	public List<StoreItemData> itemDatas = new List<StoreItemData>();
 	public List<object> itemDatas_obj = new List<object>();

@@ -10,7 +10,7 @@ public class UIPnlShopGold : MonoBehaviour
 	/// same object afterwards.
 	/// </summary>
 	public UIScrollView		scrollView;
-	public ListGrid			listGrid;
+	public BoxGrid			listGrid;
 	public List<StoreItemData>		itemDatas = new List<StoreItemData>();
 	public List<System.Object>		itemDatas_obj = new List<System.Object>();
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class UIPnlShopHeart : MonoBehaviour 
 {
 	public UIScrollView		scrollView;
-	public ListGrid		listGrid;
+	public BoxGrid		listGrid;
 	public List<StoreItemData>		itemDatas = new List<StoreItemData>();
 	public List<System.Object>		itemDatas_obj = new List<System.Object>();
 

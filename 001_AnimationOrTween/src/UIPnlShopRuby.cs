@@ -8,7 +8,7 @@ public class UIPnlShopRuby : MonoBehaviour
 	public UIButton btn_sikin;
 
 	public UIScrollView		scrollView;
-	public ListGrid		listGrid;
+	public BoxGrid		listGrid;
 	public List<StoreItemData>		itemDatas = new List<StoreItemData>();
 	public List<System.Object>		itemDatas_obj = new List<System.Object>();
 	

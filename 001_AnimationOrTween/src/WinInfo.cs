@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 [System.Serializable ]
 public class WinInfo
 {
+    public enum GoalSpecial { MAX = (int)BREAK_SPECIAL.NULL }
     [XmlAttribute]
     public GAME_TYPE type;
     [XmlAttribute]

@@ -1,0 +1,7 @@
+/// <summary>
+/// Popup types of PopupManager (see PopupData.type).
+/// </summary>
+public static class POPUP_TYPE
+{
+	public const string Normal = "Normal";
+}

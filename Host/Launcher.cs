@@ -1,0 +1,154 @@
+// Unity's part for the game (shared/DESIGN.md §4): the data folder, the game server stand-in when no
+// address is set, scene Init, the frame loop, the player's taps, swipes and keys, and the screen as text.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Launcher
+	{
+		// The screen: the UI, the world map and the board.
+		static readonly string[] screenRoots = { "UI Root", "tk2dScene", "Board" };
+		static GameServer.Server server;
+
+		public static bool Quitting { get { return Engine.QuitRequested; } }
+
+		public static void Start(string dataPath)
+		{
+			Directory.CreateDirectory(dataPath);
+			Engine.DataPath = dataPath;
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+			{
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				server = new GameServer.Server(port);
+				server.Start();
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+			}
+			// Unity keeps the stage list inside the StagesData asset; here it is the XML file beside it.
+			GameObject stages = (GameObject)Resources.Load("AssetFiles/StagesData", typeof(GameObject));
+			stages.GetComponent<StagesData>().LoadStage(Resources.Load<TextAsset>("AssetFiles/StagesData").text);
+			Engine.LoadScene("Init");
+		}
+
+		public static void Stop()
+		{
+			Engine.Quit();
+			if (server == null) return;
+			server.Stop();
+			server = null;
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		}
+
+		/// <summary>Runs one input line: wait S, click NAME, swipe X Y DIR, key escape, pause, resume, dump, quit.</summary>
+		public static void Execute(string line, TextWriter output)
+		{
+			string[] w = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0 || w[0].StartsWith("#")) return;
+			string arg = w.Length > 1 ? w[1].Trim() : string.Empty;
+			switch (w[0])
+			{
+				case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "click":
+					GameObject go = FindActive(arg);
+					if (go == null) { output.WriteLine("no active object " + arg); return; }
+					UICamera.Click(go);
+					Engine.Frame();
+					break;
+				case "swipe": Swipe(arg.Split(' '), output); break;
+				case "key":
+					if (arg != "escape") { output.WriteLine("unknown key " + arg); return; }
+					Engine.PressKey(KeyCode.Escape);
+					Engine.Frame();
+					break;
+				case "pause": Engine.Pause(true); Engine.Frame(); break;
+				case "resume": Engine.Pause(false); Engine.Frame(); break;
+				case "dump": output.Write(Dump()); break;
+				case "quit": Engine.Quit(); break;
+				default: output.WriteLine("unknown command " + w[0]); break;
+			}
+		}
+
+		/// <summary>The active objects under the screen roots, one a line, with label texts, sprite names and toggle states.</summary>
+		public static string Dump()
+		{
+			StringBuilder sb = new StringBuilder("scene " + Application.loadedLevelName + "\n");
+			foreach (string name in screenRoots)
+				foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+				{
+					Transform t = (Transform)o;
+					if (t.parent == null && t.name == name) DumpObject(t, 0, sb);
+				}
+			return sb.ToString();
+		}
+
+		static void DumpObject(Transform t, int depth, StringBuilder sb)
+		{
+			if (!t.gameObject.activeSelf) return;
+			sb.Append(' ', depth * 2).Append(t.name);
+			UILabel label = t.GetComponent<UILabel>();
+			if (label != null) sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+			UISprite sprite = t.GetComponent<UISprite>();
+			if (sprite != null) sb.Append(" [").Append(sprite.spriteName).Append(']');
+			UIToggle toggle = t.GetComponent<UIToggle>();
+			if (toggle != null) sb.Append(toggle.value ? " (on)" : " (off)");
+			tk2dBaseSprite tk = t.GetComponent<tk2dBaseSprite>();
+			if (tk != null && tk.Collection != null) sb.Append(" <").Append(tk.Collection.name).Append('>');
+			sb.Append('\n');
+			for (int i = 0; i < t.childCount; i++) DumpObject(t.GetChild(i), depth + 1, sb);
+		}
+
+		// The last made active object of that name or path, the one on top.
+		static GameObject FindActive(string name)
+		{
+			GameObject found = null;
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+			{
+				Transform t = (Transform)o;
+				string path = t.name;
+				for (Transform p = t.parent; p != null && path.Length <= name.Length; p = p.parent) path = p.name + "/" + path;
+				if (t.name == name || path == name || path.EndsWith("/" + name)) found = t.gameObject;
+			}
+			return found;
+		}
+
+		// Drags the block at cell X,Y one cell the way of DIR as a finger would: down, move, release.
+		static void Swipe(string[] a, TextWriter output)
+		{
+			int x, y;
+			if (a.Length != 3 || !int.TryParse(a[0], out x) || !int.TryParse(a[1], out y)) { output.WriteLine("swipe X Y LEFT|RIGHT|UP|DOWN"); return; }
+			Vector3 step;
+			switch (a[2].ToUpperInvariant())
+			{
+				case "LEFT": step = new Vector3(-60f, 0f, 0f); break;
+				case "RIGHT": step = new Vector3(60f, 0f, 0f); break;
+				case "UP": step = new Vector3(0f, 60f, 0f); break;
+				case "DOWN": step = new Vector3(0f, -60f, 0f); break;
+				default: output.WriteLine("unknown direction " + a[2]); return;
+			}
+			tk2dUIItem item = null;
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(BlockTouch)))
+			{
+				BlockTouch b = (BlockTouch)o;
+				if (b.boardPosX == x && b.boardPosY == y) item = b.GetComponent<tk2dUIItem>();
+			}
+			if (item == null) { output.WriteLine("no block at " + x + "," + y); return; }
+			Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+			Engine.SetMouse(start, true);
+			Engine.Frame();
+			item.SimulateDown();
+			Engine.SetMouse(start + step, true);
+			Engine.Frame();
+			item.SimulateRelease();
+			Engine.SetMouse(start + step, false);
+			Engine.Frame();
+		}
+	}
+}
