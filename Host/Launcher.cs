@@ -1,10 +1,12 @@
 // Unity's part for the game (shared/DESIGN.md §4): the data folder, the game server stand-in when no
 // address is set, scene Init, the frame loop, the player's taps, swipes and keys, and the screen as text.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -55,7 +57,11 @@ namespace Host
 			string arg = w.Length > 1 ? w[1].Trim() : string.Empty;
 			switch (w[0])
 			{
-				case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "wait":
+					float seconds;
+					if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { output.WriteLine("wait SECONDS"); return; }
+					Engine.Run(seconds);
+					break;
 				case "click":
 					GameObject go = FindActive(arg);
 					if (go == null) { output.WriteLine("no active object " + arg); return; }
@@ -100,9 +106,17 @@ namespace Host
 			UIToggle toggle = t.GetComponent<UIToggle>();
 			if (toggle != null) sb.Append(toggle.value ? " (on)" : " (off)");
 			tk2dBaseSprite tk = t.GetComponent<tk2dBaseSprite>();
-			if (tk != null && tk.Collection != null) sb.Append(" <").Append(tk.Collection.name).Append('>');
+			if (tk != null && tk.Collection != null) sb.Append(" <").Append(tk.Collection.name).Append(':').Append(SpriteName(tk)).Append('>');
 			sb.Append('\n');
 			for (int i = 0; i < t.childCount; i++) DumpObject(t.GetChild(i), depth + 1, sb);
+		}
+
+		// A collection keeps its sprites' names in the order their ids were given.
+		static string SpriteName(tk2dBaseSprite sprite)
+		{
+			FieldInfo names = typeof(tk2dSpriteCollectionData).GetField("spriteNames", BindingFlags.NonPublic | BindingFlags.Instance);
+			List<string> list = names == null ? null : names.GetValue(sprite.Collection) as List<string>;
+			return list != null && sprite.spriteId >= 0 && sprite.spriteId < list.Count ? list[sprite.spriteId] : sprite.spriteId.ToString();
 		}
 
 		// The last made active object of that name or path, the one on top.

@@ -1,6 +1,5 @@
 // The headless start: runs the game from scene Init and reads the player's input lines from stdin.
 using System;
-using System.IO;
 
 namespace Host
 {

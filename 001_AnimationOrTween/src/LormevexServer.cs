@@ -69,10 +69,6 @@ public class LormevexServer : MonoBehaviour {
 		if (connecter == null)
 		{
 			connecter = GetComponent<LormevexServerConnecter>();
-			if (connecter == null)
-			{
-				connecter = LormevexServerConnecter.instance;
-			}
 			connecter.onServerReqError -= OnReqError;
 			connecter.onServerReqError += OnReqError;
 		}
@@ -516,7 +512,12 @@ public class LormevexServer : MonoBehaviour {
 		}
 		else if (data is ToC_PLAY_GAME)
 		{
-			sKey = ((ToC_PLAY_GAME)data).sKey;
+			// continueItems: the items of the first continue, then of the later ones ("S_Ring,S_Cross|S_RingCross").
+			ToC_PLAY_GAME play = (ToC_PLAY_GAME)data;
+			sKey = play.sKey;
+			string[] groups = (play.continueItems ?? string.Empty).Split('|');
+			InGameData.continueInfo.withItemCodes = groups[0].Length > 0 ? groups[0].Split(',') : null;
+			InGameData.continueInfo.nextItemCodes = groups.Length > 1 && groups[1].Length > 0 ? groups[1].Split(',') : null;
 		}
 		else if (data is ToC_FINISH_GAME)
 		{

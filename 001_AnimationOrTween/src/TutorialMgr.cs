@@ -54,6 +54,14 @@ public class TutorialMgr : MonoBehaviour
 		instance = this;
 	}
 
+	/// <summary>
+	/// A tutorial left half-way ends with its scene; the Game scene's START sets the steps again.
+	/// </summary>
+	void OnLevelWasLoaded(int level)
+	{
+		_steps.Clear();
+	}
+
 	void Update()
 	{
 		if (IsEndTutorial() || _step < 0)
@@ -525,8 +533,11 @@ public class TutorialMgr : MonoBehaviour
 
 	public void EndTalk()
 	{
+		if (_talkRow < 0)
+			return;
+
 		isTutorialTalk = false;
-		string kind = _talkRow >= 0 ? Kind(_talkRow) : string.Empty;
+		string kind = Kind(_talkRow);
 		_talkRow = -1;
 		Panel().HideTextLine();
 
@@ -565,6 +576,7 @@ public class TutorialMgr : MonoBehaviour
 	{
 		List<int> rows = FindRows(GameData.playStageNumber, "Loby");
 		UIpnlTutorial panel = Panel();
+		lobyTutorialMode = true;
 		lobyStep++;
 		panel.HideLobyTextLine();
 		panel.HideLobyTouch();

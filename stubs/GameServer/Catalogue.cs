@@ -47,6 +47,7 @@ namespace GameServer
 		public int maxStage;
 		public int maxFP;
 		public int mailCooldownSeconds;
+		public string continueItems;
 		public int[] inviteRewardProgress;
 		public int inviteRewardGold;
 
@@ -73,7 +74,7 @@ namespace GameServer
 				if (lists[i] == null) continue;
 				foreach (P_BasePrice p in lists[i])
 				{
-					if (p.itemCode == itemCode && (p.amount == amount || i == 4 || i == 5))
+					if (p.itemCode == itemCode && p.amount == amount)
 					{
 						section = names[i];
 						return p;

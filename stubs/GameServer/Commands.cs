@@ -154,7 +154,7 @@ namespace GameServer
 			u.SpendLife(Catalogue, now);
 			foreach (string code in items) u.items[code]--;
 			u.session = new PlaySession { sKey = rng.Next().ToString("x8"), stage = req.stageNumber };
-			return new ToC_PLAY_GAME { items = items, sKey = u.session.sKey };
+			return new ToC_PLAY_GAME { items = items, sKey = u.session.sKey, continueItems = Catalogue.continueItems };
 		}
 
 		// Score -1 gives up, 0 loses; a win keeps the best score and stars and moves the frontier on,
