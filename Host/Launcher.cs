@@ -14,11 +14,14 @@ namespace Host
 {
 	public static class Launcher
 	{
-		// The screen: the UI, the world map and the board.
-		static readonly string[] screenRoots = { "UI Root", "tk2dScene", "Board" };
+		// The screen: the UI and the world map; the board is printed as a grid.
+		static readonly string[] screenRoots = { "UI Root", "tk2dScene" };
 		static GameServer.Server server;
 
 		public static bool Quitting { get { return Engine.QuitRequested; } }
+
+		/// <summary>The game server stand-in the start runs (null when GAME_SERVER_URL names another).</summary>
+		public static GameServer.Server Server { get { return server; } }
 
 		public static void Start(string dataPath)
 		{
@@ -49,7 +52,7 @@ namespace Host
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		}
 
-		/// <summary>Runs one input line: wait S, click NAME, swipe X Y DIR, key escape, pause, resume, dump, quit.</summary>
+		/// <summary>Runs one input line: wait S, click NAME[#N], type NAME TEXT, swipe X Y DIR, drag DX DY, key escape, pause, resume, dump, quit.</summary>
 		public static void Execute(string line, TextWriter output)
 		{
 			string[] w = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -69,6 +72,15 @@ namespace Host
 					Engine.Frame();
 					break;
 				case "swipe": Swipe(arg.Split(' '), output); break;
+				case "drag": Drag(arg.Split(' '), output); break;
+				case "type":
+					// type NAME TEXT: the text typed into that input field.
+					string[] t = arg.Split(new[] { ' ' }, 2);
+					GameObject field = FindActive(t[0]);
+					UIInput input = field == null ? null : field.GetComponent<UIInput>();
+					if (input == null) { output.WriteLine("no active input " + t[0]); return; }
+					input.value = t.Length > 1 ? t[1] : string.Empty;
+					break;
 				case "key":
 					if (arg != "escape") { output.WriteLine("unknown key " + arg); return; }
 					Engine.PressKey(KeyCode.Escape);
@@ -92,7 +104,29 @@ namespace Host
 					Transform t = (Transform)o;
 					if (t.parent == null && t.name == name) DumpObject(t, 0, sb);
 				}
+			DumpBoard(sb);
 			return sb.ToString();
+		}
+
+		// One line a row, top row first: a plain block's colour 1-6, o ring, + cross, * rainbow, ? another kind, . none.
+		static void DumpBoard(StringBuilder sb)
+		{
+			GameObject go = GameObject.Find("GameMgr");
+			GameMgr gm = go == null ? null : go.GetComponent<GameMgr>();
+			if (gm == null || gm.GetBoard() == null) return;
+			sb.Append("board ").Append(gm.boardWidth).Append('x').Append(gm.boardHeight).Append('\n');
+			for (int y = gm.boardHeight - 1; y >= 0; y--)
+			{
+				sb.Append("  ");
+				for (int x = 0; x < gm.boardWidth; x++)
+				{
+					Block b = gm.GetCell(x, y).block;
+					BLOCK_TYPE type = b == null ? BLOCK_TYPE.NULL : b.blockType;
+					sb.Append(type == BLOCK_TYPE.NULL ? '.' : type == BLOCK_TYPE.NORMAL ? (char)('1' + (int)b.blockColor)
+						: type == BLOCK_TYPE.CIRCLE ? 'o' : type == BLOCK_TYPE.CROSS ? '+' : type == BLOCK_TYPE.RAINBOW ? '*' : '?');
+				}
+				sb.Append('\n');
+			}
 		}
 
 		static void DumpObject(Transform t, int depth, StringBuilder sb)
@@ -119,18 +153,41 @@ namespace Host
 			return list != null && sprite.spriteId >= 0 && sprite.spriteId < list.Count ? list[sprite.spriteId] : sprite.spriteId.ToString();
 		}
 
-		// The last made active object of that name or path, the one on top.
+		// The last made active object of that name or path, the one on top; NAME#N: the Nth made (rows of a list).
 		static GameObject FindActive(string name)
 		{
+			int n = 0, hash = name.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
 			GameObject found = null;
 			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
 			{
 				Transform t = (Transform)o;
+				if (!t.gameObject.activeInHierarchy) continue;
 				string path = t.name;
 				for (Transform p = t.parent; p != null && path.Length <= name.Length; p = p.parent) path = p.name + "/" + path;
-				if (t.name == name || path == name || path.EndsWith("/" + name)) found = t.gameObject;
+				if (t.name != name && path != name && !path.EndsWith("/" + name)) continue;
+				found = t.gameObject;
+				if (--n == 0) break;
 			}
 			return found;
+		}
+
+		// Drags a finger from the middle of the screen by DX,DY pixels over a few frames, then lifts it (the world map scrolls so).
+		static void Drag(string[] a, TextWriter output)
+		{
+			float dx, dy;
+			if (a.Length != 2 || !float.TryParse(a[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+				|| !float.TryParse(a[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) { output.WriteLine("drag DX DY"); return; }
+			Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+			Engine.SetMouse(start, true);
+			Engine.Frame();
+			for (int i = 1; i <= 5; i++)
+			{
+				Engine.SetMouse(start + new Vector3(dx * i / 5f, dy * i / 5f, 0f), true);
+				Engine.Frame();
+			}
+			Engine.SetMouse(start + new Vector3(dx, dy, 0f), false);
+			Engine.Frame();
 		}
 
 		// Drags the block at cell X,Y one cell the way of DIR as a finger would: down, move, release.

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A character's animation list, one entry per AnimationKind in enum order. When nothing filled
-/// it, each kind gets an entry playing the clip named after the kind, with face 0 and no effect.
+/// it, each kind gets an entry playing the clip named after the kind in lower case (CharacterMgr.IsAllIdle
+/// looks for "idle"), with face 0 and no effect.
 /// </summary>
 public class CharacterAnimationInfo : MonoBehaviour
 {
@@ -18,7 +19,7 @@ public class CharacterAnimationInfo : MonoBehaviour
 		{
 			CharaAnimationData data = new CharaAnimationData();
 			data.kind = kind;
-			data.animationName = kind.ToString();
+			data.animationName = kind.ToString().ToLowerInvariant();
 			data.faceDataIds.AddRange(new int[] { 0, 0, 0 });
 			animationDatas.Add(data);
 		}

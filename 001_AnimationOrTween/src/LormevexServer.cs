@@ -348,9 +348,10 @@ public class LormevexServer : MonoBehaviour {
 	}
 
 	// Ruby is bought with real money through the store; the game server only reports the balance
-	// afterwards (LineManager.onInAppBillingResult sends REFRESH_RUBY).
+	// afterwards (LineManager.onInAppBillingResult hides the spinner and sends REFRESH_RUBY).
 	public void SendBuyRuby(string itemCode, string priceType, int price, int amount)
 	{
+		UIMgr.instance.ShowLoadingProgress();
 		StoreItemData data = StoreDatas.instance.GetStoreItem(itemCode, amount);
 		if (data == null)
 		{
@@ -454,17 +455,30 @@ public class LormevexServer : MonoBehaviour {
 		{
 			ApplyCharacters(b.C_Characters);
 		}
+		// Badge counts per character type; the gacha header and the badge collection read them.
+		if (b.C_Badge != null)
+		{
+			foreach (KeyValuePair<string, int> pair in b.C_Badge)
+			{
+				pi.myBadgeData.SetBadgeCount(int.Parse(pair.Key), pair.Value);
+			}
+		}
 		if (b.C_Episode != null)
 		{
-			pi.episodeDatas.Clear();
+			// Episodes on the map keep their EpisodeData objects, so known ones are updated in place.
 			foreach (P_Episode e in b.C_Episode)
 			{
-				EpisodeData ep = new EpisodeData();
+				EpisodeData ep;
+				if (!pi.episodeDatas.TryGetValue(e.episodeIndex, out ep))
+				{
+					ep = new EpisodeData();
+					pi.episodeDatas[e.episodeIndex] = ep;
+				}
 				ep.episodeNumber = e.episodeIndex;
 				ep.unlockType = e.unlockType;
 				ep.unlockAnimation = e.unlockAnimation == 1;
+				ep.friends.Clear();
 				if (e.friends != null) ep.friends.AddRange(e.friends);
-				pi.episodeDatas[e.episodeIndex] = ep;
 			}
 		}
 	}
@@ -509,6 +523,7 @@ public class LormevexServer : MonoBehaviour {
 					GameData.imageUrls[pair.Key] = pair.Value;
 				}
 			}
+			GameData.couponUserFlag = init.options != null && init.options.ContainsKey("COUPON_USER") && init.options["COUPON_USER"] == "1";
 		}
 		else if (data is ToC_PLAY_GAME)
 		{
@@ -526,6 +541,7 @@ public class LormevexServer : MonoBehaviour {
 		else if (data is ToC_BUY_ITEM)
 		{
 			GameData.episodeOpenStage = ((ToC_BUY_ITEM)data).openStage;
+			OpenStage(GameData.episodeOpenStage);
 		}
 		else if (data is ToC_MAIL_LIST)
 		{
@@ -548,6 +564,7 @@ public class LormevexServer : MonoBehaviour {
 			}
 			UpdateMailList(accept.mailList);
 			GameData.episodeOpenStage = accept.openStage;
+			OpenStage(GameData.episodeOpenStage);
 		}
 		else if (data is ToC_SEND_MAIL)
 		{
@@ -637,6 +654,14 @@ public class LormevexServer : MonoBehaviour {
 			}
 			PlayResultData.CreateResultData(fin, stage);
 		}
+	}
+
+	// An episode just unlocked opens the stage after its gate (Episode.OpenEpisode expects it as the current stage).
+	void OpenStage(int openStage)
+	{
+		if (openStage <= PlayerInfo.instance.currStage) return;
+		PlayerInfo.instance.currStage = openStage;
+		FillStageResults();
 	}
 
 	// Keeps the stage results contiguous from 1 to the current stage, as GetStageResult expects.

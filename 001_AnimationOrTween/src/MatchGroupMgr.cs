@@ -329,8 +329,8 @@ public class MatchGroupMgr : MonoBehaviour
 	
 	
 	/// <summary>
-	/// The target cell becomes a RAINBOW piece. Only the target cell's score is added; the linked
-	/// cells' scores are read but not summed.
+	/// The target cell becomes a RAINBOW piece. The target's and the linked cells' scores are
+	/// summed, as in the four and T matches.
 	/// </summary>
 	IEnumerator DoFiveMatch( MatchGroup group )
 	{
@@ -347,8 +347,7 @@ public class MatchGroupMgr : MonoBehaviour
 		foreach( Cell cellX in group.linkedBlocksX )
 		{
 			cellX.DestroyBox( group.targetCell, true );
-			// The return value is discarded here.
-			cellX.GetScoreAfterDestroy(ScoreType.NORMAL);
+			score += cellX.GetScoreAfterDestroy(ScoreType.NORMAL);
 			gm.SplashFromHere( cellX.posX, cellX.posY );
 			cellX.ShowSplashScoreFromHere( ScoreType.NORMAL );
 		}
@@ -356,7 +355,7 @@ public class MatchGroupMgr : MonoBehaviour
 		foreach( Cell cellY in group.linkedBlocksY )
 		{
 			cellY.DestroyBox( group.targetCell, true );
-			cellY.GetScoreAfterDestroy(ScoreType.NORMAL);
+			score += cellY.GetScoreAfterDestroy(ScoreType.NORMAL);
 			gm.SplashFromHere( cellY.posX, cellY.posY );
 			cellY.ShowSplashScoreFromHere( ScoreType.NORMAL );
 		}
@@ -732,7 +731,7 @@ public class MatchGroupMgr : MonoBehaviour
 				}
 				
 				cell.DestroyBox( null, true );
-				score = cell.GetScoreAfterDestroy( ScoreType.MERGE_CROSS_2X );
+				score = cell.GetScoreAfterDestroy( ScoreType.MERGE_RING_CROSS );
 				gm.AddScore( score, cell.localPos );
 			}
 		}

@@ -578,6 +578,8 @@ public class TutorialMgr : MonoBehaviour
 		UIpnlTutorial panel = Panel();
 		lobyTutorialMode = true;
 		lobyStep++;
+		// The tutorial panel takes bubble clicks only while a talk is shown.
+		isTutorialTalk = false;
 		panel.HideLobyTextLine();
 		panel.HideLobyTouch();
 
@@ -601,7 +603,10 @@ public class TutorialMgr : MonoBehaviour
 		}
 
 		if (_talks[row].startTextIndex > 0)
+		{
+			isTutorialTalk = true;
 			panel.ShowLobyTextLine(TextDatas.GetText(TEXT_CATEGORY.Tutorial, _talks[row].startTextIndex));
+		}
 		if (arg.Length > 0)
 		{
 			string[] p = arg.Split(',');

@@ -144,13 +144,13 @@ public class UIHeartItem : UIListGridItemBase
         {
             if (UIMgr.instance.requestMailType == "SentLife")
             {
-                // The mail type sent matches the icon mapping in SetItemInfo, so SentLife sends
-                // HeartRequest.
-                LormevexServer.instance.SendSendMail( gameUser.userID, (int)MailType.HeartRequest, null );
+                // SentLife gives the friend a heart (HeartReceive); ReqLife asks for one
+                // (HeartRequest).
+                LormevexServer.instance.SendSendMail( gameUser.userID, (int)MailType.HeartReceive, null );
             }
             else if (UIMgr.instance.requestMailType == "ReqLife")
             {
-                LormevexServer.instance.SendSendMail( gameUser.userID, (int)MailType.HeartReceive, null );
+                LormevexServer.instance.SendSendMail( gameUser.userID, (int)MailType.HeartRequest, null );
             }
 			else if (UIMgr.instance.requestMailType == "ReqTicket")
 			{

@@ -570,6 +570,7 @@ public class UIPnlGameContinue : UIPnlView
 	private void BuyItem(StoreItemData itemData){
 		if (NetworkManager.online == false) {
 			OnContinueGame(itemData.itemCode);
+			return;
 		}
 		// 클라이언트 예외처리 
 		PlayerInfo info = PlayerInfo.instance;

@@ -46,6 +46,9 @@ namespace GameServer
 		public int maxLifeWithSlot;
 		public int maxStage;
 		public int maxFP;
+		// Notices and promos sent at INIT (P_Popup; an image path is under the server), none by default.
+		public P_Popup[] notices;
+		public int maxBadge;
 		public int mailCooldownSeconds;
 		public string continueItems;
 		public int[] inviteRewardProgress;

@@ -8,7 +8,7 @@ namespace GameServer
 	public partial class Server
 	{
 		// Mail types as the client numbers them (MailType).
-		const int HeartReceive = 0, HeartRequest = 1, TicketRequest = 4, TicketReceive = 5;
+		const int HeartReceive = 0, HeartRequest = 1, ScoreBoast = 2, TicketRequest = 4, TicketReceive = 5;
 		// An episode gate not yet opened (TICKET_UNLOCK.NONE).
 		const int Locked = 0;
 
@@ -66,8 +66,17 @@ namespace GameServer
 					Users.Remove(u.userId);
 					rep = new ToC_REMOVE_USER();
 					break;
-				case "WRITE_TIMELINE": rep = new ToC_WRITE_TIMELINE(); break;
-				case "EVENT": rep = new ToC_EVENT(); break;
+				case "WRITE_TIMELINE":
+					ToS_WRITE_TIMELINE post = Read<ToS_WRITE_TIMELINE>(json);
+					u.timeline.Add(post);
+					rep = new ToC_WRITE_TIMELINE();
+					rep.C_Popups = Notice("Posted to your LINE timeline.", post.feedNo == TIME_LINE_TYPE.TODAY ? "TIMELINE_EPISODE_CLEAR" : "TIMELINE_RESULT_RECORD");
+					break;
+				case "EVENT":
+					string eventId = Read<ToS_EVENT>(json).eventId;
+					if (!u.events.Contains(eventId)) u.events.Add(eventId);
+					rep = new ToC_EVENT();
+					break;
 				case "ERROR_LOG": rep = new ToC_ERROR_LOG(); break;
 				case "REQUEST_TICKET": rep = new ToC_REQUEST_TICKET(); break;
 				case "OPTION": rep = new ToC_OPTION { optionType = Read<ToS_OPTION>(json).optionType, optionFlag = "1" }; break;
@@ -80,6 +89,7 @@ namespace GameServer
 			rep.C_Life = new P_ChangedLife { changed = u.life - life, life = u.life, nextLifeTime = u.NextLifeTime(Catalogue, now) };
 			rep.C_FP = new P_ChangedFP { changed = u.fp - fp, fp = u.fp };
 			rep.C_ItemDatas = new Dictionary<string, int>(u.items);
+			rep.C_Badge = new Dictionary<string, int>(u.badges);
 			rep.C_MailCount = u.mail.Count.ToString();
 			return rep;
 		}
@@ -104,7 +114,8 @@ namespace GameServer
 			return rep;
 		}
 
-		UserRecord NewUser(string userId)
+		// A new player's record from the catalogue's defaults; LINE messages start switched on.
+		public UserRecord NewUser(string userId)
 		{
 			NewUser n = Catalogue.newUser;
 			UserRecord u = new UserRecord();
@@ -112,6 +123,7 @@ namespace GameServer
 			u.freeRuby = n.ruby;
 			u.freeGold = n.gold;
 			u.fp = n.fp;
+			u.socialFlag = 1;
 			u.life = n.life;
 			u.lifeAnchor = Clock();
 			foreach (KeyValuePair<string, int> pair in n.items) u.items[pair.Key] = pair.Value;
@@ -133,12 +145,25 @@ namespace GameServer
 			rep.stageFriendDatas = StageFriends(u);
 			rep.maxFP = Catalogue.maxFP;
 			rep.socialFlag = u.socialFlag;
-			rep.options = new Dictionary<string, string>();
+			// Coupon entry is offered to every player (Settings shows its button for coupon users).
+			rep.options = new Dictionary<string, string> { { "COUPON_USER", "1" } };
 			rep.C_Characters = Characters(u);
 			rep.C_PriceData = Catalogue.price;
 			rep.C_TextDatas = Catalogue.texts;
 			rep.C_Episode = u.episodes.Values.ToArray();
+			rep.C_Popups = Notices(u);
 			return rep;
+		}
+
+		P_Popup[] Notices(UserRecord u)
+		{
+			if (Catalogue.notices == null) return null;
+			return Catalogue.notices.Where(n => string.IsNullOrEmpty(n.eventId) || !u.events.Contains(n.eventId)).Select(n => new P_Popup
+			{
+				type = n.type, subType = n.subType, text = n.text, image = string.IsNullOrEmpty(n.image) ? n.image : BaseUrl + n.image,
+				delay = n.delay, buttonType = n.buttonType, actionType = n.actionType, actionData = n.actionData,
+				eventId = n.eventId, eventVal = n.eventVal, options = n.options,
+			}).ToArray();
 		}
 
 		ToC_PLAY_GAME PlayGame(UserRecord u, ToS_PLAY_GAME req, DateTime now)
@@ -222,7 +247,9 @@ namespace GameServer
 			if (p == null || p.priceType != req.priceType || p.price != req.price) throw new Refusal(721);
 			string code = p.itemCode;
 			P_Episode gateEpisode = null;
-			if (section == "episodeUnlockItem" && (!u.episodes.TryGetValue(u.frontier, out gateEpisode) || gateEpisode.unlockType != Locked)) throw new Refusal(721);
+			// An episode unlock is bought for the gate the user waits at, E_Unlock<n> with n tickets still missing.
+			if (section == "episodeUnlockItem" && (!u.episodes.TryGetValue(u.frontier, out gateEpisode) || gateEpisode.unlockType != Locked
+				|| code != "E_Unlock" + (3 - gateEpisode.friends.Length))) throw new Refusal(721);
 			if (section == "continueData" && u.session == null) throw new Refusal(700);
 			if (code == ItemCode.H_Slot_01 && u.items.ContainsKey(code) && u.items[code] > 0) throw new Refusal(721);
 			if (u.Balance(p.priceType) < p.price)
@@ -298,6 +325,22 @@ namespace GameServer
 				reward.type = "GOLD";
 				reward.rewardCode = "GOLD";
 				u.freeGold += reward.amount;
+			}
+			else if (pick.type == "Badge")
+			{
+				// A character's badges, counted up to maxBadge, turn into its badge costume (BADGE_CHAR).
+				reward.rewardCode = CharacterDefine.GetCharacterStringID(pick.chara, Catalogue.price.badgeStore.badgeLevel);
+				string key = pick.chara.ToString();
+				int have;
+				u.badges.TryGetValue(key, out have);
+				u.badges[key] = Math.Min(Catalogue.maxBadge, have + 1);
+				reward.type = "BADGE";
+				if (u.badges[key] >= Catalogue.maxBadge && !u.characters.Contains(reward.rewardCode))
+				{
+					reward.type = "BADGE_CHAR";
+					u.badges[key] = 0;
+					u.characters.Add(reward.rewardCode);
+				}
 			}
 			else if (pick.type == "Heart")
 			{
@@ -397,7 +440,14 @@ namespace GameServer
 			rep.mailType = req.mailType;
 			rep.options = req.options;
 			rep.resetTime = ResetTimes(u, req.friendId, now);
+			if (req.mailType == ScoreBoast) rep.C_Popups = Notice("Sent to your friend.", "LINEMESSAGE_RESULT_SCOREBOAST");
 			return rep;
+		}
+
+		// A message popup whose closing runs the client's action (PopupManager's action names).
+		static P_Popup[] Notice(string text, string action)
+		{
+			return new[] { new P_Popup { type = "Normal", buttonType = "OK", text = text, actionType = action, options = new Dictionary<string, string>() } };
 		}
 
 		Dictionary<string, int> ResetTimes(UserRecord u, string friendId, DateTime now)
@@ -440,11 +490,13 @@ namespace GameServer
 		ToC_COUPON Coupon(UserRecord u, ToS_COUPON req)
 		{
 			Coupon c;
-			if (req.couponCode == null || !Catalogue.coupons.TryGetValue(req.couponCode, out c) || u.usedCoupons.Contains(req.couponCode)) return new ToC_COUPON { couponFlag = 0 };
+			// The client shows the outcome only through a server popup.
+			if (req.couponCode == null || !Catalogue.coupons.TryGetValue(req.couponCode, out c) || u.usedCoupons.Contains(req.couponCode))
+				return new ToC_COUPON { couponFlag = 0, C_Popups = new[] { new P_Popup { type = "Normal", buttonType = "OK", text = "This coupon code is not valid or has already been used." } } };
 			u.usedCoupons.Add(req.couponCode);
 			P_Mail m = new P_Mail { type = 20, text = string.Empty, expiredTime = 7 * 24 * 3600, reward = c.reward, amount = c.amount, options = new Dictionary<string, string>() };
 			u.mail["C" + (++mailSeq).ToString("d6")] = m;
-			return new ToC_COUPON { couponFlag = 1 };
+			return new ToC_COUPON { couponFlag = 1, C_Popups = new[] { new P_Popup { type = "Normal", buttonType = "OK", text = "Coupon accepted: the reward is in your mailbox." } } };
 		}
 
 		P_Stage Stage(UserRecord u, int n)
@@ -482,7 +534,7 @@ namespace GameServer
 			{
 				userId = f.userId,
 				stageNumber = f.frontier,
-				stageStar = Stage(f, f.frontier).star,
+				stageStar = f.stages.Values.Sum(st => st.star),
 				equipCharacter = f.equipped,
 				socialFlag = f.socialFlag,
 				mailResetTime = ResetTimes(u, f.userId, now),

@@ -24,6 +24,8 @@ namespace GameServer
 
 		public Dictionary<string, int> items = new Dictionary<string, int>();
 		public List<string> characters = new List<string>();
+		// Badges per character type ("0".."5").
+		public Dictionary<string, int> badges = new Dictionary<string, int>();
 		public string[] equipped = new string[4];
 		public Dictionary<int, P_Stage> stages = new Dictionary<int, P_Stage>();
 		public int frontier = 1;
@@ -32,6 +34,10 @@ namespace GameServer
 		public Dictionary<string, DateTime> mailCooldowns = new Dictionary<string, DateTime>();
 		public List<string> invited = new List<string>();
 		public List<string> usedCoupons = new List<string>();
+		// Notice events the user answered (SendEvent); those notices are not sent again.
+		public List<string> events = new List<string>();
+		// Posts to the LINE timeline, as the server would make them for the user.
+		public List<ToS_WRITE_TIMELINE> timeline = new List<ToS_WRITE_TIMELINE>();
 		public PlaySession session;
 
 		public int ruby { get { return paidRuby + freeRuby; } }

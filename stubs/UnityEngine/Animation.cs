@@ -48,7 +48,8 @@ namespace UnityEngine
         {
             get { WrapMode m = Mode; return m != WrapMode.Loop && m != WrapMode.PingPong && m != WrapMode.ClampForever && time >= length; }
         }
-        internal bool IsPlaying { get { return playing && !Ended; } }
+        // As in Unity, a clip counts as playing until the animation update that ends it (and fires its event).
+        internal bool IsPlaying { get { return playing; } }
         internal void Start() { playing = true; time = 0f; }
         internal void Stop() { playing = false; time = 0f; }
     }

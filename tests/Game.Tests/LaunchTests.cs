@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
@@ -26,21 +25,14 @@ public class LaunchTests : IDisposable
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
-	// A new run of the program on the same data folder: the process-wide game state starts empty.
 	void Launch()
 	{
-		Launcher.Stop();
-		Engine.Reset();
-		typeof(PlayerInfo).GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Messenger.Cleanup();
-		Launcher.Start(data);
+		Play.Launch(data);
 	}
 
 	static string Feed(params string[] input)
 	{
-		StringWriter output = new StringWriter();
-		foreach (string line in input) Launcher.Execute(line, output);
-		return output.ToString();
+		return Play.Feed(input);
 	}
 
 	static void AssertWorldMap(string screen)
