@@ -23,7 +23,8 @@ namespace Host
 		/// <summary>The game server stand-in the start runs (null when GAME_SERVER_URL names another).</summary>
 		public static GameServer.Server Server { get { return server; } }
 
-		public static void Start(string dataPath)
+		/// <summary>Starts the game in scene Init, or in another scene as a developer would (Game: a test login played offline).</summary>
+		public static void Start(string dataPath, string scene = "Init")
 		{
 			Directory.CreateDirectory(dataPath);
 			Engine.DataPath = dataPath;
@@ -40,7 +41,7 @@ namespace Host
 			// Unity keeps the stage list inside the StagesData asset; here it is the XML file beside it.
 			GameObject stages = (GameObject)Resources.Load("AssetFiles/StagesData", typeof(GameObject));
 			stages.GetComponent<StagesData>().LoadStage(Resources.Load<TextAsset>("AssetFiles/StagesData").text);
-			Engine.LoadScene("Init");
+			Engine.LoadScene(scene);
 		}
 
 		public static void Stop()

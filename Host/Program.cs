@@ -10,7 +10,7 @@ namespace Host
 			string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 			if (string.IsNullOrEmpty(data))
 				data = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-data");
-			Launcher.Start(data);
+			Launcher.Start(data, args.Length > 0 ? args[0] : "Init");
 			string line;
 			while (!Launcher.Quitting && (line = Console.ReadLine()) != null)
 				Launcher.Execute(line, Console.Out);

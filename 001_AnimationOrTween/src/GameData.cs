@@ -10,7 +10,8 @@ using lormevex;
 public static class GameData
 {
 	public static int playStageNumber;
-	public static bool guestLogin;
+	// A test login skips the LINE steps that set this, and plays with no friends, as a guest.
+	public static bool guestLogin = true;
 	public static GameUser localUser = new GameUser();
 
 	public static Dictionary<string, string> textDatas { get { return GAME_DATA.textDatas; } set { GAME_DATA.textDatas = value; } }

@@ -46,7 +46,7 @@ namespace GameServer
 		public int maxLifeWithSlot;
 		public int maxStage;
 		public int maxFP;
-		// Notices and promos sent at INIT (P_Popup; an image path is under the server), none by default.
+		// Notices and promos sent at INIT (P_Popup), none by default.
 		public P_Popup[] notices;
 		public int maxBadge;
 		public int mailCooldownSeconds;

@@ -160,7 +160,7 @@ namespace GameServer
 			if (Catalogue.notices == null) return null;
 			return Catalogue.notices.Where(n => string.IsNullOrEmpty(n.eventId) || !u.events.Contains(n.eventId)).Select(n => new P_Popup
 			{
-				type = n.type, subType = n.subType, text = n.text, image = string.IsNullOrEmpty(n.image) ? n.image : BaseUrl + n.image,
+				type = n.type, subType = n.subType, text = n.text, image = n.image,
 				delay = n.delay, buttonType = n.buttonType, actionType = n.actionType, actionData = n.actionData,
 				eventId = n.eventId, eventVal = n.eventVal, options = n.options,
 			}).ToArray();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using GameServer;
 using Host;
@@ -146,12 +147,13 @@ public class EconomyTests : IDisposable
 	{
 		Play.Launch(data);
 		Launcher.Server.Catalogue.newUser.life = 0;
-		Launcher.Server.Catalogue.lifeSeconds = 2;
+		Launcher.Server.Catalogue.lifeSeconds = 6;
 		string map = ToWorldMap() + Play.Feed("dump");
 		Assert.Contains("lblHeart \"0\"", map);
-		Assert.Matches("lblHeartLeftTime \"00:0[0-2]\"", map);
+		Match left = Regex.Match(map, "lblHeartLeftTime \"00:0([0-6])\"");
+		Assert.True(left.Success);
 
-		Thread.Sleep(2500);
+		Thread.Sleep(int.Parse(left.Groups[1].Value) * 1000 + 500);
 		string after = Play.Feed("wait 1", "dump");
 		Assert.Matches("lblHeart \"[1-5]\"", after);
 		Assert.Equal(Me().life, PlayerInfo.instance.heart);
@@ -163,7 +165,7 @@ public class EconomyTests : IDisposable
 		Play.Launch(data);
 		Launcher.Server.Catalogue.newUser.life = 0;
 		ToWorldMap();
-		string need = Play.Feed("click Stage_01/btnStage", "wait 2", "click btnStart", "wait 1", "dump");
+		string need = Play.Feed("click Stage_01/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 1", "dump");
 		Assert.Contains("lblDesc \"You have no hearts. Ask friends or refill now.\"", need);
 		Assert.Matches("lblHeartLeftTime \"[23][0-9]:[0-9][0-9]\"", need);
 		Assert.Matches("btnBuyHeartMax\n +lblCost \"5\"", need);

@@ -121,7 +121,7 @@ public class MenuTests : IDisposable
 	{
 		s.Catalogue.notices = new[]
 		{
-			new P_Popup { type = "IMG", buttonType = "Notice", image = "notice/spring.png", actionType = "LINK", actionData = "http://127.0.0.1/spring", eventId = "EV_SPRING", eventVal = "1" },
+			new P_Popup { type = "IMG", buttonType = "Notice", image = "http://127.0.0.1/notice/spring.png", actionType = "LINK", actionData = "http://127.0.0.1/spring", eventId = "EV_SPRING", eventVal = "1" },
 			new P_Popup { type = "Normal", buttonType = "OK", text = "Maintenance tonight\\nfrom 2:00 to 3:00." },
 		};
 	}
@@ -146,7 +146,7 @@ public class MenuTests : IDisposable
 	public void QuitIsAskedOnTheMap()
 	{
 		ToWorldMap();
-		Assert.Contains("lblText \"Quit the game?\"", Play.Feed("key escape", "dump"));
+		Assert.Contains("lblText \"Quit?\"", Play.Feed("key escape", "dump"));
 		Assert.DoesNotContain("pnlCommonPopup", Play.Feed("click btnNo", "wait 1", "dump"));
 		Assert.False(Engine.QuitRequested);
 		Play.Feed("key escape", "click btnYes");

@@ -39,11 +39,16 @@ public class PartyAndPauseTests : IDisposable
 		Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10");
 	}
 
-	// Stage 1 is won in its two moves; stage 2 allows one, after which the continue is offered.
-	static string ToContinue()
+	// Stage 1 is won in its two moves, which leads to stage 2's Ready screen.
+	static void WinStage1()
 	{
 		ToBoard();
 		Play.Feed("swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 12", "click btnNext", "wait 2", "click btnClose", "wait 10");
+	}
+
+	// Stage 2 allows one move, after which the continue is offered.
+	static string FailStage2()
+	{
 		return Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10", "swipe 2 5 UP", "wait 5", "dump");
 	}
 
@@ -108,7 +113,8 @@ public class PartyAndPauseTests : IDisposable
 	public void ContinueIsBoughtWithRubyAndBringsItsItems()
 	{
 		Play.Launch(data);
-		string offer = ToContinue();
+		WinStage1();
+		string offer = FailStage2();
 		Assert.Matches("pnlContinue\n(.*\n)* +lblRubyNum \"31\"", offer);
 		Assert.Matches("lblResultDesc \"You are out of moves!\"", offer);
 		Assert.Matches("ItemSlot_00\n +imgItem \\[Icon_S_Ring\\]\n +ItemSlot_01\n +imgItem \\[Icon_S_Cross\\]", offer);
@@ -154,19 +160,21 @@ public class PartyAndPauseTests : IDisposable
 		string board = Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10", "dump");
 		Assert.Matches("btnItem_00\n +imgItem \\[Icon_I_AddMove\\]\n +lblCount \"\\+\"", board);
 
-		System.Console.WriteLine(Play.Feed("click btnItem_00", "wait 1", "dump"));
-		System.Console.WriteLine(Play.Feed("click btnBuy01", "wait 1", "dump"));
-		System.Console.WriteLine(Play.Feed("click btnYes", "wait 2", "dump"));
+		// A tap on the empty slot offers its bundles; the one bought fills the slot on the spot.
+		Assert.Contains("popupItemSale", Play.Feed("click btnItem_00", "wait 1", "dump"));
+		Assert.Contains("lblText \"Buy Extra Moves x1 for 900 gold?\"", Play.Feed("click btnBuy01", "wait 1", "dump"));
+		Assert.Matches("btnItem_00\n +imgItem \\[Icon_I_AddMove\\]\n( .*\n)* +lblCount \"1\"", Play.Feed("click btnYes", "wait 2", "dump"));
+		Assert.Equal(1, Record.items["I_AddMove"]);
+		Assert.Equal(4100, Record.gold);
 	}
 
 	[Fact]
 	public void ContinueThePlayerCannotAffordIsRefusedAndLeadsToTheRubyShop()
 	{
 		Play.Launch(data);
-		ToBoard();
-		Play.Feed("swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 12", "click btnNext", "wait 2", "click btnClose", "wait 10");
+		WinStage1();
 		Record.freeRuby = 5;
-		string offer = Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10", "swipe 2 5 UP", "wait 5", "dump");
+		string offer = FailStage2();
 		Assert.Contains("lblRubyNum \"5\"", offer);
 
 		Assert.Contains("lblText \"Not enough ruby. Go to the shop?\"", Play.Feed("click btnContinue", "wait 1", "dump"));

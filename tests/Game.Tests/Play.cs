@@ -7,13 +7,16 @@ using UnityEngine;
 public static class Play
 {
 	// A new run of the program on the data folder: the process-wide game state starts empty.
-	public static void Launch(string data)
+	public static void Launch(string data, string scene = "Init")
 	{
 		Launcher.Stop();
 		Engine.Reset();
 		typeof(PlayerInfo).GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Messenger.Cleanup();
-		Launcher.Start(data);
+		// Flags a new process starts with: offline until the server's INIT, a guest until the LINE profile says otherwise.
+		NetworkManager.online = false;
+		GameData.guestLogin = true;
+		Launcher.Start(data, scene);
 	}
 
 	public static string Feed(params string[] input)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using GameServer;
 using Host;
 using UnityEngine;
@@ -38,7 +37,7 @@ public class SocialTests : IDisposable
 
 	// Starts the program with my record at stage 3 (stages 1 and 2 cleared) and Ann's at stage 2,
 	// lets the test change them, and signs in up to the world map.
-	UserRecord Start(Action<UserRecord, UserRecord> seed = null, bool clearedGate = false)
+	UserRecord Start(Action<UserRecord, UserRecord> seed = null, int won = 0)
 	{
 		Play.Launch(data);
 		PlayResultData.Reset();
@@ -55,26 +54,24 @@ public class SocialTests : IDisposable
 		server.Users.Add(Me, me);
 		server.Users.Add(Ann, ann);
 		Play.Feed("wait 5", "click btnBack", "wait 3", "click btnOk");
-		if (clearedGate) ClearedTheGateStage(me);
+		if (won > 0) Won(won);
 		Play.Feed("click btnStartWorld", "wait 8");
 		return me;
 	}
 
-	// I wait at the first gate, stage 15, with stages 1 to 14 cleared; the LINE stand-in's friend Ann gave a ticket.
+	// I wait at the first gate, stage 15, with stages 1 to 15 cleared; Ann gave a ticket.
 	static void AtTheGate(UserRecord me, UserRecord ann)
 	{
 		me.frontier = 15;
-		for (int n = 1; n < 15; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
+		for (int n = 1; n <= 15; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
 		me.episodes[15].friends = new[] { Ann };
 	}
 
-	// The world map is entered as after winning stage 15 for the first time (GameMgr's result of a win).
-	static void ClearedTheGateStage(UserRecord me)
+	// The world map is entered as after winning that stage for the first time (what GameMgr leaves of a win).
+	static void Won(int stage)
 	{
-		me.stages[15] = new P_Stage { score = 1500, star = 1 };
-		PlayerInfo.instance.GetStageResult(15).bestScore = 1500;
-		GameData.playStageNumber = 15;
-		PlayResultData.SetClearEvent(15);
+		GameData.playStageNumber = stage;
+		PlayResultData.SetClearEvent(stage);
 		PlayResultData.isFirstTimeClear = true;
 	}
 
@@ -104,6 +101,18 @@ public class SocialTests : IDisposable
 		string scrolled = Play.Feed("drag 0 -600", "wait 3", "drag 0 -900", "wait 3", "dump");
 		Assert.Contains("World3 <WorldMap_03:map>", scrolled);
 		Assert.DoesNotContain("World0 <", scrolled);
+	}
+
+	// Back from winning stage 3, the map shows it cleared, opens stage 4 and its Ready screen.
+	[Fact]
+	public void WonStageIsClearedAndTheNextOneOpens()
+	{
+		Start((me, ann) => { me.frontier = 4; me.stages[3] = new P_Stage { score = 3000, star = 2 }; }, won: 3);
+		string map = Play.Feed("wait 4", "dump");
+		Assert.Matches("Stage_03\n +imgPoint \\[WorldMap_Clear\\]\n +imgStars0 \\[WorldMap_Star\\]\n +imgStars1", map);
+		Assert.Matches("Stage_04\n +imgPoint \\[WorldMap_Select\\]", map);
+		Assert.Contains("lblStageNum \"4\"", map);
+		Assert.False(PlayResultData.IsWorldMapEvent());
 	}
 
 	[Fact]
@@ -211,13 +220,12 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void EpisodeIsUnlockedWithRubyAndTheNextStageOpens()
 	{
-		UserRecord me = Start((m, ann) => { AtTheGate(m, ann); m.stages[15] = new P_Stage { score = 1500, star = 1 }; });
+		UserRecord me = Start(AtTheGate);
 		int ruby = me.ruby;
 		string gate = Play.Feed("click Episode_15/btnEpisode", "wait 1", "dump");
 		Assert.Contains("lblCost \"20\"", gate);
 
-		Play.Feed("click btnBuy", "wait 1", "click btnYes", "wait 4");
-		string map = Play.Feed("wait 3", "dump");
+		string map = Play.Feed("click btnBuy", "wait 1", "click btnYes", "wait 7", "dump");
 		Assert.Equal(ruby - 20, me.ruby);
 		Assert.Matches("Episode_15\n +imgOpen", map);
 		Assert.Matches("Stage_16\n +imgPoint \\[WorldMap_Select\\]", map);
@@ -231,7 +239,6 @@ public class SocialTests : IDisposable
 		UserRecord me = Start((m, ann) =>
 		{
 			AtTheGate(m, ann);
-			m.stages[15] = new P_Stage { score = 1500, star = 1 };
 			m.episodes[15].friends = new[] { Ann, ItemCode.T_Global };
 			m.mail["T1"] = Mail(5, ItemCode.T_Global, 1, "U200");
 		});
@@ -241,39 +248,50 @@ public class SocialTests : IDisposable
 		Assert.Equal(16, PlayerInfo.instance.currStage);
 	}
 
+	// The first clear of an episode is told, shared to the LINE timeline, and leads on to the gate's tickets.
 	[Fact]
-	public void EpisodeClearPopupLeadsToTheTicketPanel()
+	public void EpisodeClearIsSharedThenTheGateShows()
 	{
-		Start(AtTheGate, clearedGate: true);
+		UserRecord me = Start(AtTheGate, won: 15);
 		string popup = Play.Feed("wait 1", "dump");
 		Assert.Contains("lblText \"Episode 1 cleared!\\nOpen the next episode.\"", popup);
 
-		string gate = Play.Feed("click popupEpisodeClear/btnBack", "wait 2", "dump");
+		string ask = Play.Feed("click btnShare", "wait 1", "dump");
+		Assert.Contains("lblText \"Post this to your LINE timeline?\\nYour LINE friends will see it.\"", ask);
+		Assert.Contains("lblText \"Posted to your LINE timeline.\"", Play.Feed("click btnYes", "wait 1", "dump"));
+		Assert.Equal("1", Assert.Single(me.timeline).options["EPISODE"]);
+
+		string gate = Play.Feed("click btnOk", "wait 2", "dump");
 		Assert.Contains("pnlTicketNeed", gate);
 		Assert.Contains("lblCost \"20\"", gate);
 	}
 
 	[Fact]
-	public void EpisodeClearIsPostedToTheTimeline()
-	{
-		UserRecord me = Start(AtTheGate, clearedGate: true);
-		string ask = Play.Feed("wait 1", "click btnShare", "wait 1", "dump");
-		Assert.Contains("lblText \"Post this to your LINE timeline?\\nYour LINE friends will see it.\"", ask);
-
-		string posted = Play.Feed("click btnYes", "wait 1", "dump");
-		ToS_WRITE_TIMELINE post = Assert.Single(me.timeline);
-		Assert.Equal("1", post.options["EPISODE"]);
-		Assert.Contains("lblText \"Posted to your LINE timeline.\"", posted);
-		// The server's notice, once read, goes on to the gate as the popup's OK would.
-		Assert.Contains("pnlTicketNeed", Play.Feed("click btnOk", "wait 2", "dump"));
-	}
-
-	[Fact]
 	public void StageRankingListsMeAndMyFriends()
 	{
-		Start((me, ann) => ann.stages[1] = new P_Stage { score = 5000, star = 2 });
+		Start();
 		string ready = Play.Feed("click Stage_01/btnStage", "wait 2", "dump");
 		Assert.Matches("stagePassItems0\n +imgRank \\[img_rank_01\\]\n +lblName \"9,000\"", ready);
 		Assert.Matches("stagePassItems1\n +imgRank \\[img_rank_02\\]\n +lblName \"5,000\"", ready);
+	}
+
+	// Winning stage 1 past Ann's score: the new record goes to the timeline, the rank change to Ann's mailbox.
+	[Fact]
+	public void WinIsPostedAndBoastedToTheFriendPassed()
+	{
+		UserRecord me = Start((m, ann) => { m.frontier = 1; m.stages.Clear(); ann.stages[1] = new P_Stage { score = 1, star = 1 }; });
+		Play.Feed("click Stage_01/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10",
+			"swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 12", "click btnNext", "wait 2");
+		Assert.Contains("lblText \"Posted to your LINE timeline.\"", Play.Feed("click btnShare", "wait 1", "click btnYes", "wait 1", "dump"));
+		ToS_WRITE_TIMELINE post = Assert.Single(me.timeline);
+		Assert.Equal((int)SEND_TYPE_TIMELINE.NewRecord, post.feedNo);
+		Assert.Equal("1", post.options["STAGE"]);
+
+		string rank = Play.Feed("click btnOk", "wait 2", "dump");
+		Assert.Matches("goPlayerBottom\n +photoFace\n +lblScore \"1\"\n +lblName \"Ann\"", rank);
+		Play.Feed("click btnShare", "wait 1", "click btnYes", "wait 1", "click btnOk", "wait 2");
+		P_Mail boast = Assert.Single(server.Users[Ann].mail.Values);
+		Assert.Equal(2, boast.type);
+		Assert.Equal(post.options["SCORE"], boast.options["SCORE"]);
 	}
 }
