@@ -111,6 +111,9 @@ public class LifecycleTests : IDisposable
 		Assert.Contains("lblRuby \"80\"", back);
 		Assert.True(music.isPlaying);
 	}
+
+	// Stage 3, the jelly tutorial, is laid out so two swipes break its six jellies; clearing it plays
+	// its cut scene, which leaves for the map at its clip's end.
 	[Fact]
 	public void CutSceneFollowsTheJellyTutorialStage()
 	{
@@ -119,17 +122,12 @@ public class LifecycleTests : IDisposable
 			me.frontier = 3;
 			for (int n = 1; n < 3; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
 		});
-		var sw = new System.IO.StreamWriter("/tmp/p5/cutcon.txt") { AutoFlush = true }; Console.SetOut(sw);
-		string board = Play.Feed("click Stage_03/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10", "dump");
-		System.IO.File.WriteAllText("/tmp/p5/cut1.txt", board);
-		string won = Play.Feed("swipe 4 1 RIGHT", "wait 10", "swipe 4 0 RIGHT", "wait 12", "dump");
-		GameMgr g = GameMgr.instance;
-		System.IO.File.WriteAllText("/tmp/p5/cut2.txt", "state " + g.playState + " ev " + g.IsEventMode() + " chk " + g.checkedPossibleMove + " fever " + g.charaMgr.IsFeverMode + " extra " + MatchGroupMgr.instance.extraEvent + " tut " + TutorialMgr.instance.IsEndTutorial() + " quit " + Engine.QuitRequested + "\n" + won);
-		string next = Play.Feed("click btnNext", "wait 2", "dump");
-		System.IO.File.WriteAllText("/tmp/p5/cut3.txt", next);
-		string cut = Play.Feed("click btnClose", "wait 3", "dump");
-		System.IO.File.WriteAllText("/tmp/p5/cut4.txt", cut);
-		string map = Play.Feed("wait 8", "dump");
-		System.IO.File.WriteAllText("/tmp/p5/cut5.txt", map);
+		Assert.Contains("  1233431\n", Play.Feed("click Stage_03/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10", "dump"));
+		Assert.Contains("pnlGameWin", Play.Feed("swipe 4 1 RIGHT", "wait 10", "swipe 4 0 RIGHT", "wait 30", "dump"));
+		Play.Feed("click btnNext", "wait 2", "click btnClose", "wait 3");
+		Assert.Equal("CutScene", Application.loadedLevelName);
+		Assert.True(GameObject.Find("stages0").activeInHierarchy);
+		Assert.StartsWith("scene StageSelect", Play.Feed("wait 8", "dump"));
+		Assert.Equal(4, PlayerInfo.instance.currStage);
 	}
 }
