@@ -1,5 +1,5 @@
 // Stand-in for Unity's legacy Animation, AnimationState and AnimationClip: no pose is animated; clips keep time
-// from their placeholder lengths, end in scaled time and may fire one event at their end.
+// from their placeholder lengths, end in scaled time and may fire events during the clip or at its end.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +17,9 @@ namespace UnityEngine
     {
         float acc, mark, spd = 1f;
         internal bool playing;
-        internal string eventMethod, eventArg;
+        // Events named by the clip: at a time in seconds, or (at < 0) at the clip's end; fired once per play.
+        internal sealed class ClipEvent { public string method, arg; public float at = -1f; public bool fired; }
+        internal readonly List<ClipEvent> events = new List<ClipEvent>();
         internal Animation owner;
 
         public string name { get; internal set; }
@@ -50,13 +52,14 @@ namespace UnityEngine
         }
         // As in Unity, a clip counts as playing until the animation update that ends it (and fires its event).
         internal bool IsPlaying { get { return playing; } }
-        internal void Start() { playing = true; time = 0f; }
+        internal void Start() { playing = true; time = 0f; events.ForEach(e => e.fired = false); }
         internal void Stop() { playing = false; time = 0f; }
     }
 
     public class Animation : Behaviour
     {
-        // Placeholder clips, "Name:length[:WrapMode][:EventMethod[:arg]];..." (first = default). The event fires at the clip's end.
+        // Placeholder clips, "Name:length[:WrapMode][:EventMethod[:arg][@time][,EventMethod2[:arg2][@time2]...]];..."
+        // (first = default). An event with @time fires once the clip has played that many seconds, one without at the clip's end.
         public string clips;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
@@ -93,8 +96,14 @@ namespace UnityEngine
                         int i = 2;
                         WrapMode w;
                         if (p.Length > i && Enum.TryParse(p[i], out w)) { s.wrapMode = w; i++; }
-                        if (p.Length > i) s.eventMethod = p[i];
-                        if (p.Length > i + 1) s.eventArg = p[i + 1];
+                        foreach (string ev in string.Join(":", p, i, p.Length - i).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                        {
+                            string[] at = ev.Split('@');
+                            string[] m = at[0].Split(new[] { ':' }, 2);
+                            AnimationState.ClipEvent e = new AnimationState.ClipEvent { method = m[0], arg = m.Length > 1 ? m[1] : null };
+                            if (at.Length > 1) e.at = float.Parse(at[1], CultureInfo.InvariantCulture);
+                            s.events.Add(e);
+                        }
                     }
                 }
                 return r.states;
@@ -168,12 +177,19 @@ namespace UnityEngine
             r.seenActive = active;
             foreach (AnimationState s in States.ToArray())
             {
+                foreach (AnimationState.ClipEvent e in s.events.ToArray())
+                    if (e.at >= 0f && !e.fired && s.playing && s.time >= e.at && this != null) { e.fired = true; Fire(e); }
                 if (!s.playing || !s.Ended) continue;
                 s.Stop();
-                if (s.eventMethod == null || this == null) continue;
-                if (s.eventArg == null) gameObject.SendMessage(s.eventMethod, SendMessageOptions.DontRequireReceiver);
-                else gameObject.SendMessage(s.eventMethod, EventArg(s.eventMethod, s.eventArg), SendMessageOptions.DontRequireReceiver);
+                foreach (AnimationState.ClipEvent e in s.events.ToArray())
+                    if (e.at < 0f && this != null) Fire(e);
             }
+        }
+
+        void Fire(AnimationState.ClipEvent e)
+        {
+            if (e.arg == null) gameObject.SendMessage(e.method, SendMessageOptions.DontRequireReceiver);
+            else gameObject.SendMessage(e.method, EventArg(e.method, e.arg), SendMessageOptions.DontRequireReceiver);
         }
 
         // The event's argument, converted to the receiving method's parameter type (enum, int, float or string).

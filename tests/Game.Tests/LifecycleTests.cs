@@ -124,7 +124,7 @@ public class LifecycleTests : IDisposable
 		});
 		Assert.Contains("  1233431\n", Play.Feed("click Stage_03/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10", "dump"));
 		Assert.Contains("pnlGameWin", Play.Feed("swipe 4 1 RIGHT", "wait 10", "swipe 4 0 RIGHT", "wait 30", "dump"));
-		Play.Feed("click btnNext", "wait 2", "click btnClose", "wait 3");
+		Play.Feed("click btnNext", "wait 2", "click btnClose", "wait 1");
 		Assert.Equal("CutScene", Application.loadedLevelName);
 		Assert.True(GameObject.Find("stages0").activeInHierarchy);
 		Assert.StartsWith("scene StageSelect", Play.Feed("wait 8", "dump"));

@@ -128,6 +128,8 @@ public class PartyAndPauseTests : IDisposable
 		string grid = board.Substring(board.IndexOf("board 7x7"));
 		Assert.Contains("o", grid);
 		Assert.Contains("+", grid);
+		// Their marks are gone once the bonus clip has ended.
+		Assert.Null(GameObject.Find("ImgMark"));
 		Assert.Equal(19, Record.ruby);
 	}
 

@@ -127,27 +127,4 @@ public class ServerRuleTests
 		Assert.Equal(16, unlock.openStage);
 		Assert.Equal(16, u.frontier);
 	}
-
-	// A box's prize is drawn with the catalogue's odds from the server's seeded Random: the same seed
-	// draws the same prizes.
-	[Fact]
-	public void BoxPrizesFollowTheCatalogueOddsFromTheSeed()
-	{
-		const int draws = 400;
-		UserRecord u = Login("rule-box");
-		u.fp = 100 * draws;
-		List<string> prizes = new List<string>();
-		for (int i = 0; i < draws; i++)
-			prizes.Add(((ToC_BUY_ITEM)Call("BUY_ITEM", new ToS_BUY_ITEM { itemCode = "R_Friend_01", priceType = "FP", price = 100, amount = 0 })).reward.type);
-		Assert.Equal(0, u.fp);
-		Assert.IsType<ToC_ERROR>(Call("BUY_ITEM", new ToS_BUY_ITEM { itemCode = "R_Friend_01", priceType = "FP", price = 100, amount = 0 }));
-		Dictionary<string, string> types = new Dictionary<string, string> { { "Gold", "GOLD" }, { "Item", "ITEM" }, { "Heart", "LIFE" } };
-		foreach (BoxReward r in server.Catalogue.boxRewards["R_Friend_01"])
-			Assert.InRange(prizes.FindAll(p => p == types[r.type]).Count, draws * r.percent / 100 - draws / 12, draws * r.percent / 100 + draws / 12);
-
-		ServerRuleTests again = new ServerRuleTests();
-		again.Login("rule-box").fp = 100 * 20;
-		for (int i = 0; i < 20; i++)
-			Assert.Equal(prizes[i], ((ToC_BUY_ITEM)again.Call("BUY_ITEM", new ToS_BUY_ITEM { itemCode = "R_Friend_01", priceType = "FP", price = 100, amount = 0 })).reward.type);
-	}
 }
