@@ -140,7 +140,8 @@ namespace GameServer
 			return Encoding.UTF8.GetString(DesBytes(encrypt, key, iv, input));
 		}
 
-		static byte[] DesBytes(bool encrypt, string key, string iv, byte[] input)
+		// The DES scheme of LormevexServerConnecter, from the peer's side.
+		public static byte[] DesBytes(bool encrypt, string key, string iv, byte[] input)
 		{
 			DES des = DES.Create();
 			des.Key = Encoding.UTF8.GetBytes(key);

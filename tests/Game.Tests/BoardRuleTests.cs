@@ -7,25 +7,17 @@ using Xunit;
 // The board rules play rests on, on stage 1 as the Game scene builds it (fixed layout, two moves,
 // 100 points for the first star), with swaps fed as the host's swipes.
 [Collection("Engine")]
-public class BoardRuleTests : IDisposable
+public class BoardRuleTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "board-" + Guid.NewGuid().ToString("N"));
 	GameMgr gm;
 
 	public BoardRuleTests()
 	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
 		Play.Launch(data);
-		Play.Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8", "click Stage_01/btnStage", "wait 2",
+		Play.ToWorldMap();
+		Play.Feed("click Stage_01/btnStage", "wait 2",
 			"click btnReady", "wait 1", "click btnStart", "wait 10");
 		gm = GameMgr.instance;
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
 	void Paint(int x, int y, BLOCK_COLOR color)

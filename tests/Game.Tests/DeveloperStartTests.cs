@@ -12,17 +12,8 @@ using Xunit;
 // The developer's side of the game: a direct start in the Game scene (test login, offline play),
 // analytics, the debug logs and the re-verification of the user on resume.
 [Collection("Engine")]
-public class DeveloperStartTests : IDisposable
+public class DeveloperStartTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dev-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
 	// Stage 2 of a direct start: two matches that leave its goals unmet, then the continue panel's back button.
 	const string LoseStage = "wait 5|swipe 2 5 UP|wait 3|swipe 2 1 DOWN|wait 10|click btnBack|wait 5";
 
@@ -62,7 +53,7 @@ public class DeveloperStartTests : IDisposable
 		StringBuilder log = new StringBuilder();
 		Play.Launch(data);
 		Application.RegisterLogCallback((text, stack, type) => log.Append(text).Append('\n'));
-		Play.Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8");
+		Play.ToWorldMap();
 		string resumed = Play.Feed("pause", "resume", "wait 2", "dump");
 
 		string calls = log.ToString();

@@ -8,22 +8,12 @@ using Xunit;
 // The rules under the shop and the hearts as the player meets them: prices checked before and by the
 // server, and the heart label for free play and a full count.
 [Collection("Engine")]
-public class EconomyRuleTests : IDisposable
+public class EconomyRuleTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "economy-rules-" + Guid.NewGuid().ToString("N"));
-
 	public EconomyRuleTests()
 	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
 		Play.Launch(data);
-		Play.Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8");
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
+		Play.ToWorldMap();
 	}
 
 	static UserRecord Me()

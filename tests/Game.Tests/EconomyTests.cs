@@ -10,29 +10,8 @@ using Xunit;
 // The world map's shop, lucky draw and hearts, started as the host starts and fed the player's input
 // lines: one test per job.
 [Collection("Engine")]
-public class EconomyTests : IDisposable
+public class EconomyTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "economy-" + Guid.NewGuid().ToString("N"));
-
-	public EconomyTests()
-	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	// A guest on the world map.
-	static string ToWorldMap()
-	{
-		return Play.Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8");
-	}
-
 	static UserRecord Me()
 	{
 		return Launcher.Server.Users[GameData.localUser.userID];
@@ -42,7 +21,7 @@ public class EconomyTests : IDisposable
 	public void ShopSellsGoldForRuby()
 	{
 		Play.Launch(data);
-		ToWorldMap();
+		Play.ToWorldMap();
 		string shop = Play.Feed("click btnGlodPlus", "wait 1", "dump");
 		Assert.Contains("tabGold (on)", shop);
 		Assert.Matches("lblQuentity \"X 5,000\"\n +imgIcon \\[Icon_GOLD1\\]\n +imgCoin \\[Icon_SRuby\\]\n +lblPrice \"5\"", shop);
@@ -59,7 +38,7 @@ public class EconomyTests : IDisposable
 	public void ItemSaleSellsABundleOfTheShopsItem()
 	{
 		Play.Launch(data);
-		ToWorldMap();
+		Play.ToWorldMap();
 		Play.Feed("click btnShop", "wait 1");
 		string sale = Play.Feed("click btnBuy#2", "wait 1", "dump");
 		Assert.Contains("lblName \"Switch\"", sale);
@@ -77,7 +56,7 @@ public class EconomyTests : IDisposable
 	public void RubyPackPaidWithRealMoneyEndsUnpaid()
 	{
 		Play.Launch(data);
-		ToWorldMap();
+		Play.ToWorldMap();
 		string tab = Play.Feed("click btnRuby", "wait 1", "dump");
 		Assert.Contains("tabRuby (on)", tab);
 		Assert.Contains("lblPrice \"$1.99\"", tab);
@@ -148,7 +127,7 @@ public class EconomyTests : IDisposable
 		Play.Launch(data);
 		Launcher.Server.Catalogue.newUser.life = 0;
 		Launcher.Server.Catalogue.lifeSeconds = 6;
-		string map = ToWorldMap() + Play.Feed("dump");
+		string map = Play.ToWorldMap() + Play.Feed("dump");
 		Assert.Contains("lblHeart \"0\"", map);
 		Match left = Regex.Match(map, "lblHeartLeftTime \"00:0([0-6])\"");
 		Assert.True(left.Success);
@@ -164,7 +143,7 @@ public class EconomyTests : IDisposable
 	{
 		Play.Launch(data);
 		Launcher.Server.Catalogue.newUser.life = 0;
-		ToWorldMap();
+		Play.ToWorldMap();
 		string need = Play.Feed("click Stage_01/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 1", "dump");
 		Assert.Contains("lblDesc \"You have no hearts. Ask friends or refill now.\"", need);
 		Assert.Matches("lblHeartLeftTime \"[23][0-9]:[0-9][0-9]\"", need);

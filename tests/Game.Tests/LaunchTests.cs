@@ -8,23 +8,8 @@ using Xunit;
 // From launch to the world map, started as the host starts (scene Init, the game server stand-in
 // in-process on a free loopback port) and fed the player's input lines.
 [Collection("Engine")]
-public class LaunchTests : IDisposable
+public class LaunchTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "launch-" + Guid.NewGuid().ToString("N"));
-
-	public LaunchTests()
-	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
 	void Launch()
 	{
 		Play.Launch(data);

@@ -8,22 +8,8 @@ using Xunit;
 // Jobs 3, 42, 43 and 44 around the world map (a guest's social buttons, the lobby tutorial, restart
 // after a server error, suspend and resume): started as the host starts and fed the player's input lines.
 [Collection("Engine")]
-public class LifecycleTests : IDisposable
+public class LifecycleTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "life-" + Guid.NewGuid().ToString("N"));
-
-	public LifecycleTests()
-	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
 	// Starts the program with the guest's record (the test may change it first) and signs in up to the world map.
 	UserRecord ToWorldMap(Action<UserRecord> seed = null)
 	{
@@ -33,7 +19,7 @@ public class LifecycleTests : IDisposable
 		UserRecord me = Launcher.Server.NewUser("guest");
 		if (seed != null) seed(me);
 		Launcher.Server.Users.Add(me.userId, me);
-		Play.Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8");
+		Play.ToWorldMap();
 		return me;
 	}
 

@@ -9,22 +9,9 @@ using Xunit;
 // Jobs 30-37 from the world map's menu (settings, coupon, balances, guide, language, notices, popups,
 // sound), played as a guest: started as the host starts and fed the player's input lines.
 [Collection("Engine")]
-public class MenuTests : IDisposable
+public class MenuTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N"));
 	readonly List<string> log = new List<string>();
-
-	public MenuTests()
-	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
 
 	// Starts the program (the test may change the server stand-in first) and signs in up to the world map.
 	UserRecord ToWorldMap(Action<Server> seed = null, string firstRun = "click btnBack")

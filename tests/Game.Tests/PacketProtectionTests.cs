@@ -1,28 +1,14 @@
 using System;
-using System.Security.Cryptography;
 using System.Text;
+using GameServer;
 using JsonFx.Json;
 using Xunit;
 
 // The packet protection every server exchange rests on: LormevexServerConnecter encrypts a
 // request with dlszhemString and hashes it with SecurityData.SHAstring; a reply comes back
-// encrypted for elzhemString with its own hash.
+// encrypted for elzhemString with its own hash. The game server stand-in plays the peer.
 public class PacketProtectionTests
 {
-	// The peer's side of the DES scheme (the keys are the connecter's own, used as they stand).
-	static byte[] Des(byte[] data, string key, string iv, bool encrypt)
-	{
-		using (DES des = DES.Create())
-		{
-			des.Key = Encoding.UTF8.GetBytes(key);
-			des.IV = Encoding.UTF8.GetBytes(iv);
-			des.Padding = PaddingMode.Zeros;
-			des.Mode = CipherMode.CBC;
-			ICryptoTransform t = encrypt ? des.CreateEncryptor() : des.CreateDecryptor();
-			return t.TransformFinalBlock(data, 0, data.Length);
-		}
-	}
-
 	[Fact]
 	public void RequestDecryptsBackAndItsHashChecks()
 	{
@@ -31,7 +17,7 @@ public class PacketProtectionTests
 		string hash = SecurityData.SHAstring("HASH_SALT_TO_SERVER" + json);
 		string data = LormevexServerConnecter.dlszhemString(json);
 
-		string back = Encoding.UTF8.GetString(Des(Convert.FromBase64String(data), "REQKEY00", "REQIV000", false)).TrimEnd('\0');
+		string back = Encoding.UTF8.GetString(Server.DesBytes(false, "REQKEY00", "REQIV000", Convert.FromBase64String(data))).TrimEnd('\0');
 		Assert.Equal(json, back);
 		Assert.Equal(hash, SecurityData.SHAstring("HASH_SALT_TO_SERVER" + back));
 		Assert.Equal("testID_00000001", JsonReader.Deserialize<ToS_AUTH>(back).userId);
@@ -44,7 +30,7 @@ public class PacketProtectionTests
 	public void ReplyDecryptsForTheClient()
 	{
 		string json = "{\"cmd\":\"ToC_COUPON\"}";
-		string data = Convert.ToBase64String(Des(Encoding.UTF8.GetBytes(json), "RESKEY00", "RESIV000", true));
+		string data = Convert.ToBase64String(Server.DesBytes(true, "RESKEY00", "RESIV000", Encoding.UTF8.GetBytes(json)));
 		string back = LormevexServerConnecter.elzhemString(data);
 		Assert.Equal(json, back.TrimEnd('\0'));
 		Assert.Equal("ToC_COUPON", JsonReader.Deserialize<BaseJsonObj>(back).cmd);

@@ -9,28 +9,15 @@ using Xunit;
 // Jobs 14 (lineup and character info), 38 (pause), 39 (in-game sound settings), 40 (continue) and the
 // boosters, started as the host starts and fed the player's input lines; then the rules they rest on.
 [Collection("Engine")]
-public class PartyAndPauseTests : IDisposable
+public class PartyAndPauseTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "party-" + Guid.NewGuid().ToString("N"));
-
-	public PartyAndPauseTests()
-	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
 	// The guest's record on the game server stand-in.
 	static UserRecord Record { get { return Launcher.Server.Users.Values.Single(); } }
 
 	static void ToReady()
 	{
-		Play.Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8", "click Stage_01/btnStage", "wait 2");
+		Play.ToWorldMap();
+		Play.Feed("click Stage_01/btnStage", "wait 2");
 	}
 
 	static void ToBoard()

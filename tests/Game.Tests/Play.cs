@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using Host;
@@ -19,10 +20,38 @@ public static class Play
 		Launcher.Start(data, scene);
 	}
 
+	// A guest's first run from the title to the world map: the language popup closed, start pressed,
+	// the cut scene sat through.
+	public static string ToWorldMap()
+	{
+		return Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8");
+	}
+
 	public static string Feed(params string[] input)
 	{
 		StringWriter output = new StringWriter();
 		foreach (string line in input) Launcher.Execute(line, output);
 		return output.ToString();
+	}
+}
+
+// A test class that runs the program: a data folder of its own, a guest unless the test names a LINE user,
+// and the program stopped and its folder removed afterwards.
+public abstract class ProgramRun : IDisposable
+{
+	protected readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "run-" + Guid.NewGuid().ToString("N"));
+
+	protected ProgramRun()
+	{
+		Environment.SetEnvironmentVariable("LINE_USER", null);
+	}
+
+	public void Dispose()
+	{
+		Launcher.Stop();
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("LINE_USER", null);
+		Environment.SetEnvironmentVariable("LINE_FRIENDS_FILE", null);
+		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 }

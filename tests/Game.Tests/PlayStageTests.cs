@@ -7,27 +7,14 @@ using Xunit;
 // Jobs 13 and 41: a stage prepared on the Ready screen, played on the board and finished, won and
 // lost, started as the host starts and fed the player's input lines.
 [Collection("Engine")]
-public class PlayStageTests : IDisposable
+public class PlayStageTests : ProgramRun
 {
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
-
-	public PlayStageTests()
-	{
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
 	[Fact]
 	public void StageIsWonThenTheNextIsLost()
 	{
 		Play.Launch(data);
-		Play.Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8", "click Stage_01/btnStage", "wait 2");
+		Play.ToWorldMap();
+		Play.Feed("click Stage_01/btnStage", "wait 2");
 		string ready = Play.Feed("dump");
 		Assert.Matches("pnlReady\n +lblStageNum \"1\"", ready);
 		Assert.Contains("lblGoalMove \"2\"", ready);

@@ -10,10 +10,9 @@ using Xunit;
 // plays the game) and Cid (U300, does not): started as the host starts, with the server stand-in's
 // records of these users seeded first, and fed the player's input lines.
 [Collection("Engine")]
-public class SocialTests : IDisposable
+public class SocialTests : ProgramRun
 {
 	const string Me = "U001", Ann = "U100", Cid = "U300";
-	readonly string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N"));
 	Server server;
 
 	public SocialTests()
@@ -24,15 +23,6 @@ public class SocialTests : IDisposable
 			+ "{\"mid\":\"U300\",\"displayName\":\"Cid\",\"pictureUrl\":\"\",\"playsGame\":false}]");
 		Environment.SetEnvironmentVariable("LINE_USER", Me);
 		Environment.SetEnvironmentVariable("LINE_FRIENDS_FILE", friends);
-	}
-
-	public void Dispose()
-	{
-		Launcher.Stop();
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("LINE_USER", null);
-		Environment.SetEnvironmentVariable("LINE_FRIENDS_FILE", null);
-		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
 	// Starts the program with my record at stage 3 (stages 1 and 2 cleared) and Ann's at stage 2,
