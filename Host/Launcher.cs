@@ -69,6 +69,7 @@ namespace Host
 				case "click":
 					GameObject go = FindActive(arg);
 					if (go == null) { output.WriteLine("no active object " + arg); return; }
+					if (go.GetComponent<Collider>() != null && !AnswersClick(go)) { Tap(go, output); break; }
 					UICamera.Click(go);
 					Engine.Frame();
 					break;
@@ -171,6 +172,29 @@ namespace Host
 				if (--n == 0) break;
 			}
 			return found;
+		}
+
+		// Whether a script on the object takes NGUI's OnPress or OnClick (UIButton, UIEventListener, a game script).
+		static bool AnswersClick(GameObject go)
+		{
+			const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+				for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+					if (t.GetMember("OnClick", MemberTypes.Method, any).Length + t.GetMember("OnPress", MemberTypes.Method, any).Length > 0) return true;
+			return false;
+		}
+
+		// A world object with a collider and no NGUI handler: a finger down on its screen point, as the camera that draws
+		// its layer shows it, for a frame, then up (the game's own raycast finds it).
+		static void Tap(GameObject go, TextWriter output)
+		{
+			Camera cam = NGUITools.FindCameraForLayer(go.layer);
+			if (cam == null) { output.WriteLine("no camera shows " + go.name); return; }
+			Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+			Engine.SetMouse(new Vector3(p.x, p.y, 0f), true);
+			Engine.Frame();
+			Engine.SetMouse(new Vector3(p.x, p.y, 0f), false);
+			Engine.Frame();
 		}
 
 		// Drags a finger from the middle of the screen by DX,DY pixels over a few frames, then lifts it (the world map scrolls so).

@@ -143,7 +143,7 @@ public class ELog : MonoBehaviour {
 			// is cut.
 			int strcount = System.Text.RegularExpressions.Regex.Split(logscreentemp, "</color>").Length;
 			if(strcount > 50){
-				logscreentemp = Instance.gt.text.Substring(logscreentemp.IndexOf("</color>")+"</color>".Length);
+				logscreentemp = logscreentemp.Substring(logscreentemp.IndexOf("</color>")+"</color>".Length);
 			}
 			logscreentemp += "<color="+color+">"+DateTime.Now.ToString("[HH:mm.ss] ")+smessage +"\n</color>";
 			Instance.gt.text = logscreentemp;

@@ -746,7 +746,8 @@ public class LormevexServer : MonoBehaviour {
 		}
 	}
 
-	// Mail items on screen keep their P_Mail objects, so known mails are updated in place.
+	// Mail items on screen keep their P_Mail objects, so known mails are updated in place, and a mail
+	// the server has taken is left with amount 0, which its item shows as accepted.
 	void UpdateMailList(Dictionary<string, P_Mail> mailList)
 	{
 		if (mailList == null) return;
@@ -757,6 +758,7 @@ public class LormevexServer : MonoBehaviour {
 		}
 		foreach (string code in gone)
 		{
+			GameData.mailList[code].amount = 0;
 			GameData.mailList.Remove(code);
 		}
 		foreach (KeyValuePair<string, P_Mail> pair in mailList)
@@ -885,7 +887,7 @@ public class LormevexServer : MonoBehaviour {
 							data.charId = CharacterDefine.GetCharacterTypeId(boxItem.itemName.Substring(0, split));
 							data.costumeId = int.Parse(boxItem.itemName.Substring(split + 1));
 						}
-						else if (data.itemType == RandomBoxData.ItemType.Item)
+						else if (data.itemType == RandomBoxData.ItemType.Item || data.itemType == RandomBoxData.ItemType.Heart)
 						{
 							data.itemCode = boxItem.itemName;
 						}

@@ -321,10 +321,9 @@ public class PopupManager : MonoBehaviour
             LormevexServer.instance.SendEvent(p.eventId, p.eventVal, null);
 		}
 
-		// Removal happens after the callback, so a callback that clears the queue (the shop and
-		// gacha actions do) leaves it empty here; RemoveAt(0) on an empty list throws
-		// ArgumentOutOfRangeException.
-		popupDatas.RemoveAt(0);
+		// Removal happens after the callback, which may clear the queue (the shop, gacha, invite,
+		// send-heart and mailbox actions do), so p itself is taken off, and only while still queued.
+		popupDatas.Remove(p);
 		
 		if(popupDatas.Count > 0)
 		{

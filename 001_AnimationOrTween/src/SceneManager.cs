@@ -306,6 +306,7 @@ public class SceneManager : MonoBehaviour
 
         if (NetworkManager.online == false)
         {
+            ResourceManager.instance.LoadTextResourceFromAsset("tabledata_store", TableManager.onCompleteLoadTableAsset);
         }
     }
 

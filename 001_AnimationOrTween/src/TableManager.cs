@@ -42,7 +42,7 @@ public class  TableManager {
         }
     }
     
-	private static void onCompleteLoadTableAsset(string name, UnityEngine.Object loadObj)
+	public static void onCompleteLoadTableAsset(string name, UnityEngine.Object loadObj)
 	{
 		TextAsset loadAsset = loadObj as TextAsset;
 
@@ -67,6 +67,7 @@ public class  TableManager {
         else if( name.Equals( "tabledata_tutorial_dialog" ) )  
                                                                { TutorialMgr.instance.LoadTalkDialogData(dataList); }
         else if (name.Equals("tabledata_goals")){ GoalData.instance.LoadDatas(dataList);}
+        else if (name.Equals("tabledata_store"))        { StoreDatas.instance.LoadDatas(dataList); }
     }
 
 

@@ -9,7 +9,8 @@ using System.Collections.Generic;
 ///   Talk      a talk; arg "type|costume" shows that head, "Edward" ends it by hiding edward.
 ///   Select    a talk asking to tap the character in slot 1; it goes on once the info panel closes.
 ///   Match     a forced match, arg "x|y|DIR|chara|COLOR": character chara wants COLOR and the hand
-///             shows the drag from cell x,y toward DIR (DIR_CHECK); its talk shows with the hand.
+///             shows the drag from cell x,y that BlockTouch reads as DIR (DIR_CHECK names the other
+///             way: DOWN is a drag up, LEFT a drag right); its talk shows with the hand.
 ///   Skill     after a Match: the fed character's skill aims at arg "x|y|BLOCK_TYPE"; its talk
 ///             follows the skill.
 ///   Fever     a talk shown once when FeverTutorial reaches step arg.
@@ -374,6 +375,10 @@ public class TutorialMgr : MonoBehaviour
 	void ShowForceHand()
 	{
 		int row = _steps[_step];
+		// The few-moves notice of the first settled board gives way to the hand; left under it, its
+		// own hide would not reach it.
+		if (UIMgr.instance.IsTopView(UI_VIEW.PLAY_INFO))
+			UIMgr.instance.HidePanel(UI_VIEW.PLAY_INFO);
 		ShowView();
 		if (_talks[row].startTextIndex > 0)
 			StartTalk(row);

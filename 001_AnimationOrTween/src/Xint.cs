@@ -1,25 +1,26 @@
 /// <summary>
-/// An int kept for the in-game counters and table values; converts both ways, and its default
-/// reads 0.
+/// An int kept for the in-game counters and table values, masked in memory by SecurityData as Sint
+/// keeps its value; converts both ways, and its default reads 0.
 /// </summary>
 public struct Xint
 {
-	int _value;
+	int sum;
+	byte[] _value;
 
 	public static implicit operator Xint(int v)
 	{
-		Xint x;
-		x._value = v;
+		Xint x = new Xint();
+		x._value = SecurityData.Encrypt(v.ToString(), ref x.sum);
 		return x;
 	}
 
 	public static implicit operator int(Xint x)
 	{
-		return x._value;
+		return x._value == null ? 0 : int.Parse(SecurityData.Decrypt(x._value, x.sum));
 	}
 
 	public override string ToString()
 	{
-		return _value.ToString();
+		return ((int)this).ToString();
 	}
 }

@@ -7,10 +7,10 @@ namespace GameServer
 {
 	public class BoxReward
 	{
-		public string type;		// Char, Item, Gold, Life (RandomBoxData.ItemType names for the display list)
+		public string type;		// Char, Item, Gold, Heart, Badge (RandomBoxData.ItemType names for the display list)
 		public int chara;
 		public int costume;
-		public string code;
+		public string code;		// an Item or Heart prize's item code
 		public int amount;
 		public int percent;
 	}

@@ -344,9 +344,10 @@ namespace GameServer
 			}
 			else if (pick.type == "Heart")
 			{
+				// A heart prize is a heart item (H_Full: hearts refilled, as the shop's), named by its code.
 				reward.type = "LIFE";
-				reward.rewardCode = "LIFE";
-				if (u.life != -1) u.life += reward.amount;
+				reward.rewardCode = pick.code;
+				if (u.life != -1) u.life = Math.Max(u.life, u.MaxLife(Catalogue));
 			}
 			else
 			{
@@ -413,7 +414,7 @@ namespace GameServer
 		{
 			P_Mail m = new P_Mail();
 			m.type = type;
-			m.text = string.Empty;
+			m.text = MailTexts[type.ToString()];
 			m.expiredTime = 7 * 24 * 3600;
 			m.amount = 1;
 			m.reward = type == HeartReceive ? "LIFE" : type == TicketReceive ? ItemCode.T_Global : string.Empty;
@@ -494,7 +495,7 @@ namespace GameServer
 			if (req.couponCode == null || !Catalogue.coupons.TryGetValue(req.couponCode, out c) || u.usedCoupons.Contains(req.couponCode))
 				return new ToC_COUPON { couponFlag = 0, C_Popups = new[] { new P_Popup { type = "Normal", buttonType = "OK", text = "This coupon code is not valid or has already been used." } } };
 			u.usedCoupons.Add(req.couponCode);
-			P_Mail m = new P_Mail { type = 20, text = string.Empty, expiredTime = 7 * 24 * 3600, reward = c.reward, amount = c.amount, options = new Dictionary<string, string>() };
+			P_Mail m = new P_Mail { type = 20, text = MailTexts["20"], expiredTime = 7 * 24 * 3600, reward = c.reward, amount = c.amount, options = new Dictionary<string, string>() };
 			u.mail["C" + (++mailSeq).ToString("d6")] = m;
 			return new ToC_COUPON { couponFlag = 1, C_Popups = new[] { new P_Popup { type = "Normal", buttonType = "OK", text = "Coupon accepted: the reward is in your mailbox." } } };
 		}
@@ -561,7 +562,7 @@ namespace GameServer
 				box.items = rewards.Select(r => new P_RandomBoxItem
 				{
 					itemType = r.type,
-					itemName = r.type == "Char" ? CharacterDefine.GetCharacterStringID(r.chara, r.costume) : r.type == "Item" ? r.code : r.type == "Gold" ? "COIN" : "LIFE",
+					itemName = r.type == "Char" ? CharacterDefine.GetCharacterStringID(r.chara, r.costume) : r.type == "Item" || r.type == "Heart" ? r.code : r.type == "Gold" ? "COIN" : "LIFE",
 				}).ToArray();
 			}
 		}

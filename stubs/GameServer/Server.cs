@@ -28,6 +28,8 @@ namespace GameServer
 	{
 		public readonly int Port;
 		public Catalogue Catalogue;
+		// The text of each mail the server writes, by mail type, from mailtexts.json beside the catalogue.
+		public Dictionary<string, string> MailTexts;
 		public Dictionary<string, UserRecord> Users = new Dictionary<string, UserRecord>();
 		// The server's clock; tests may replace it.
 		public Func<DateTime> Clock = () => DateTime.UtcNow;
@@ -48,6 +50,7 @@ namespace GameServer
 		{
 			Port = port;
 			Catalogue = Catalogue.Load(cataloguePath);
+			MailTexts = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(cataloguePath), "mailtexts.json")));
 			FillBoxItems();
 			int seed;
 			int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out seed);

@@ -5,7 +5,9 @@ using UnityEngine;
 using Xunit;
 
 // The board rules play rests on, on stage 1 as the Game scene builds it (fixed layout, two moves,
-// 100 points for the first star), with swaps fed as the host's swipes.
+// 100 points for the first star), with swaps fed as the host's swipes. Its tutorial's talk is clicked
+// through and slot 1's character info opened and closed; its hand then allows only the first swap, 2,5 up,
+// whose skill talk waits for a click.
 [Collection("Engine")]
 public class BoardRuleTests : ProgramRun
 {
@@ -16,7 +18,8 @@ public class BoardRuleTests : ProgramRun
 		Play.Launch(data);
 		Play.ToWorldMap();
 		Play.Feed("click Stage_01/btnStage", "wait 2",
-			"click btnReady", "wait 1", "click btnStart", "wait 10");
+			"click btnReady", "wait 1", "click btnStart", "wait 10", "click btnClick", "wait 1", "click btnClick", "wait 1",
+			"click Chara_01_00", "wait 1", "click pnlCharaInfo/btnBack", "wait 2");
 		gm = GameMgr.instance;
 	}
 
@@ -50,12 +53,13 @@ public class BoardRuleTests : ProgramRun
 	[Fact]
 	public void SwapWithoutMatchGoesBackAndCostsNoMove()
 	{
-		string before = Grid(Play.Feed("dump"));
+		string before = Grid(Play.Feed("swipe 2 5 UP", "wait 3", "click btnClick", "wait 1", "dump"));
+		int score = InGameData.GetScore();
 		string after = Grid(Play.Feed("swipe 6 0 UP", "wait 2", "dump"));
 
 		Assert.Equal(before, after);
-		Assert.Equal(0, InGameData.GetMove());
-		Assert.Equal(0, InGameData.GetScore());
+		Assert.Equal(1, InGameData.GetMove());
+		Assert.Equal(score, InGameData.GetScore());
 	}
 
 	// Five in the top row (1 1 _ 1 1 with a 1 below the gap) leave a rainbow, four in the bottom row
@@ -71,7 +75,7 @@ public class BoardRuleTests : ProgramRun
 		Assert.Equal(100, InGameData.GetScore());
 
 		Paint(3, 0, BLOCK_COLOR.C2);
-		Play.Feed("wait 4", "swipe 2 1 DOWN", "wait 1");
+		Play.Feed("wait 4", "click btnClick", "wait 1", "swipe 2 1 DOWN", "wait 1");
 		Assert.Equal(BLOCK_TYPE.CIRCLE, TypeAt(2, 0));
 	}
 
@@ -79,7 +83,7 @@ public class BoardRuleTests : ProgramRun
 	public void LastMoveWithoutTheGoalOffersTheContinue()
 	{
 		gm.winInfo.scoreStar1 = 100000;
-		Play.Feed("swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 8");
+		Play.Feed("swipe 2 5 UP", "wait 3", "click btnClick", "wait 1", "swipe 2 1 DOWN", "wait 8");
 
 		Assert.Equal(PLAY_STATE.CONTINUE, gm.playState);
 		Assert.Equal(ContinueInfo.FailType.Move_Zero, InGameData.continueInfo.failType);
@@ -90,7 +94,7 @@ public class BoardRuleTests : ProgramRun
 	public void OfflineContinueAsksNoPurchase()
 	{
 		gm.winInfo.scoreStar1 = 100000;
-		Play.Feed("swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 8");
+		Play.Feed("swipe 2 5 UP", "wait 3", "click btnClick", "wait 1", "swipe 2 1 DOWN", "wait 8");
 		NetworkManager.online = false;
 		string screen = Play.Feed("click pnlContinue/btnContinue", "wait 3", "dump");
 
@@ -104,18 +108,22 @@ public class BoardRuleTests : ProgramRun
 	{
 		ScoreData.instance.mergeCrossCrossMult = 0;
 		ScoreData.instance.mergeRingCrossMult = 1;
+		Play.Feed("swipe 2 5 UP", "wait 3", "click btnClick", "wait 1");
+		int score = InGameData.GetScore();
 		gm.GetCell(3, 3).block.blockType = BLOCK_TYPE.CIRCLE;
 		gm.GetCell(4, 3).block.blockType = BLOCK_TYPE.CROSS;
 		Play.Feed("swipe 3 3 RIGHT", "wait 0.5");
 
-		Assert.True(InGameData.GetScore() > (int)ScoreData.instance.mergeRingCross);
+		Assert.True(InGameData.GetScore() - score > (int)ScoreData.instance.mergeRingCross);
 	}
 
 	[Fact]
 	public void GoalReachedEndsTheStageAtOnceWhenTheStageSaysSo()
 	{
+		// The first match of three scores 60.
+		gm.winInfo.scoreStar1 = 60;
 		gm.winInfo.reachGoalGameEnd = true;
-		Play.Feed("swipe 2 5 UP", "wait 3");
+		Play.Feed("swipe 2 5 UP", "wait 3", "click btnClick", "wait 1");
 
 		Assert.Equal(PLAY_STATE.WIN, gm.playState);
 		Assert.Equal(1, InGameData.GetMove());

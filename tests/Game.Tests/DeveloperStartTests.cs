@@ -32,6 +32,18 @@ public class DeveloperStartTests : ProgramRun
 	}
 
 	[Fact]
+	public void OfflineContinueShowsItsPriceAndPlayGoesOnWithItsMoves()
+	{
+		Play.Launch(data, "Game");
+		// Stage 2's one move spent short of its goal: the continue's price comes from the catalogue table shipped for offline play.
+		Assert.Contains("lblPriceNum \"9\"", Play.Feed("wait 5", "swipe 2 5 UP", "wait 10", "dump"));
+
+		string screen = Play.Feed("click btnContinue", "wait 5", "swipe 2 1 DOWN", "wait 3", "dump");
+		Assert.DoesNotContain("pnlContinue", screen);
+		Assert.Contains("lblMove \"4\"", screen);
+	}
+
+	[Fact]
 	public void TestLoginSignsInAfterTheDirectStartRestarts()
 	{
 		Play.Launch(data, "Game");

@@ -98,8 +98,9 @@ public class LifecycleTests : ProgramRun
 		Assert.True(music.isPlaying);
 	}
 
-	// Stage 3, the jelly tutorial, is laid out so two swipes break its six jellies; clearing it plays
-	// its cut scene, which leaves for the map at its clip's end.
+	// Stage 3, the jelly tutorial, opens with the jelly's block popup; once it is closed two swipes, with the
+	// skills of the characters they feed, break its six jellies; clearing it plays its cut scene, which leaves
+	// for the map at its clip's end.
 	[Fact]
 	public void CutSceneFollowsTheJellyTutorialStage()
 	{
@@ -108,8 +109,10 @@ public class LifecycleTests : ProgramRun
 			me.frontier = 3;
 			for (int n = 1; n < 3; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
 		});
-		Assert.Contains("  1233431\n", Play.Feed("click Stage_03/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10", "dump"));
-		Assert.Contains("pnlGameWin", Play.Feed("swipe 4 1 RIGHT", "wait 10", "swipe 4 0 RIGHT", "wait 30", "dump"));
+		string start = Play.Feed("click Stage_03/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10", "dump");
+		Assert.Contains("  1233431\n", start);
+		Assert.Matches("popupBlockInfo\n +btnBack\n +goTitle\n +lblTitle \"Jelly\"\n +imgIcon \\[jelly_01\\]", start);
+		Assert.Contains("pnlGameWin", Play.Feed("click popupBlockInfo/btnBack", "wait 1", "swipe 4 1 RIGHT", "wait 10", "swipe 4 0 RIGHT", "wait 40", "dump"));
 		Play.Feed("click btnNext", "wait 2", "click btnClose", "wait 1");
 		Assert.Equal("CutScene", Application.loadedLevelName);
 		Assert.True(GameObject.Find("stages0").activeInHierarchy);

@@ -20,17 +20,31 @@ public class PartyAndPauseTests : ProgramRun
 		Play.Feed("click Stage_01/btnStage", "wait 2");
 	}
 
+	// The board in open play, once stage 1's tutorial has made its first move.
 	static void ToBoard()
 	{
 		ToReady();
 		Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10");
+		Play.Stage1Tutorial();
 	}
 
 	// Stage 1 is won in its two moves, which leads to stage 2's Ready screen.
 	static void WinStage1()
 	{
 		ToBoard();
-		Play.Feed("swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 12", "click btnNext", "wait 2", "click btnClose", "wait 10");
+		Play.Feed("swipe 2 1 DOWN", "wait 12", "click btnNext", "wait 2", "click btnClose", "wait 10");
+	}
+
+	// Stage 6, opened on the guest's record: the first after stage 1 with item slots on its board, and with
+	// the player's own lineup (stage 1's tutorial locks both).
+	static void ToReadyOfStage6()
+	{
+		UserRecord me = Launcher.Server.NewUser("guest");
+		me.frontier = 6;
+		for (int n = 1; n < 6; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
+		Launcher.Server.Users.Add(me.userId, me);
+		Play.ToWorldMap();
+		Play.Feed("click Stage_06/btnStage", "wait 2");
 	}
 
 	// Stage 2 allows one move, after which the continue is offered.
@@ -43,7 +57,7 @@ public class PartyAndPauseTests : ProgramRun
 	public void LineupChangeIsSavedOnTheServerAndShownOnTheReadyScreen()
 	{
 		Play.Launch(data);
-		ToReady();
+		ToReadyOfStage6();
 
 		// Slot 2 is chosen and Peach, owned but not in the party, takes it; a tap on her shows her info.
 		string info = Play.Feed("click btnChange", "wait 1", "click Slot_01/btnChange", "click Item_01/Slot_01/btnEquip", "wait 1", "click Slot_01/imgCharacter", "wait 1", "dump");
@@ -124,18 +138,19 @@ public class PartyAndPauseTests : ProgramRun
 	public void BoostersAreSpentFromTheReadyScreenAndDuringPlay()
 	{
 		Play.Launch(data);
-		ToReady();
+		ToReadyOfStage6();
 
 		string items = Play.Feed("click btnReady", "wait 1", "click ItemSlot2/imgCheck", "dump");
 		Assert.Matches("ItemSlot2\n +imgCheck \\[Btn_Used\\]\n +imgItem \\[Icon_S_Ring\\]\n", items);
 		string board = Play.Feed("click btnStart", "wait 10", "dump");
-		Assert.Contains("o", board.Substring(board.IndexOf("board 7x7")));
+		Assert.Contains("o", board.Substring(board.IndexOf("board 7x")));
 		Assert.Equal(2, Record.items["S_Ring"]);
 
-		// Extra moves: two moves become seven, and one of the three is used up.
+		// Extra moves: five more moves, and one of the three is used up.
+		int moves = GameMgr.instance.GetAllowMoveCount();
 		Assert.Matches("btnItem_00\n +imgItem \\[Icon_I_AddMove\\]\n +lblCount \"3\"", board);
 		string used = Play.Feed("click btnItem_00", "wait 4", "dump");
-		Assert.Contains("lblMove \"7\"", used);
+		Assert.Contains("lblMove \"" + (moves + 5) + "\"", used);
 		Assert.Matches("btnItem_00\n +imgItem \\[Icon_I_AddMove\\]\n +lblCount \"2\"", used);
 		Assert.Equal(2, Record.items["I_AddMove"]);
 	}
@@ -144,7 +159,7 @@ public class PartyAndPauseTests : ProgramRun
 	public void AnItemThePlayerLacksIsSoldDuringPlay()
 	{
 		Play.Launch(data);
-		ToReady();
+		ToReadyOfStage6();
 		Record.items["I_AddMove"] = 0;
 		string board = Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10", "dump");
 		Assert.Matches("btnItem_00\n +imgItem \\[Icon_I_AddMove\\]\n +lblCount \"\\+\"", board);
@@ -176,7 +191,7 @@ public class PartyAndPauseTests : ProgramRun
 	public void LineupRefusesACharacterAlreadyInThePartyAndOffersTheGachaForOneNotOwned()
 	{
 		Play.Launch(data);
-		ToReady();
+		ToReadyOfStage6();
 
 		string twice = Play.Feed("click btnChange", "wait 1", "click Item_00/Slot_01/btnEquip", "wait 1", "dump");
 		Assert.Contains("lblText \"This character is already in the party.\"", twice);
@@ -194,11 +209,13 @@ public class PartyAndPauseTests : ProgramRun
 		ToReady();
 		Record.life = 2;
 		Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10");
+		Play.Stage1Tutorial();
 
 		// With a heart left the round is given up and the Ready screen starts a new one for it.
 		Assert.Contains("pnlReady", Play.Feed("click btnPopupMenu", "wait 1", "click btnRestart", "click btnYes", "wait 2", "dump"));
 		Assert.Contains("lblMove \"2\"", Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10", "dump"));
 		Assert.Equal(0, Record.life);
+		Play.Stage1Tutorial();
 
 		// With none the restart is refused, the round given up, and the map offers hearts.
 		Assert.Contains("lblText \"You have no hearts left.\"", Play.Feed("click btnPopupMenu", "wait 1", "click btnRestart", "click btnYes", "dump"));

@@ -27,6 +27,14 @@ public static class Play
 		return Feed("wait 5", "click btnBack", "wait 3", "click btnStartWorld", "wait 8");
 	}
 
+	// Stage 1's tutorial from the board's start to open play: Edward's two lines clicked through, the character
+	// in slot 1 tapped and its info closed, the swap the hand shows (2,5 up) and the talk that follows its skill.
+	public static string Stage1Tutorial()
+	{
+		return Feed("click btnClick", "wait 1", "click btnClick", "wait 1", "click Chara_01_00", "wait 1", "click pnlCharaInfo/btnBack", "wait 2",
+			"swipe 2 5 UP", "wait 3", "click btnClick", "wait 1");
+	}
+
 	public static string Feed(params string[] input)
 	{
 		StringWriter output = new StringWriter();

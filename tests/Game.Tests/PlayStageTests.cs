@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using GameServer;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -18,13 +19,17 @@ public class PlayStageTests : ProgramRun
 		string ready = Play.Feed("dump");
 		Assert.Matches("pnlReady\n +lblStageNum \"1\"", ready);
 		Assert.Contains("lblGoalMove \"2\"", ready);
+		// A guest gets the LINE-login button in place of the ranking rows.
+		Assert.Matches("pnlStageRanking\n +chkRanking \\(on\\)\n +btnLineLogin\n", ready);
+		Assert.DoesNotContain("stagePassItems", ready);
 
-		// Stage 1 opens on its fixed layout; two swaps make two matches of three and use both moves.
+		// Stage 1 opens on its fixed layout; two swaps (the first the tutorial's) make two matches of three and use both moves.
 		string board = Play.Feed("click btnReady", "wait 1", "click btnStart", "wait 10", "dump");
 		Assert.StartsWith("scene Game", board);
 		Assert.Contains("board 7x7\n  1134123\n", board);
 		Assert.Contains("lblMove \"2\"", board);
-		string won = Play.Feed("swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 12", "dump");
+		Play.Stage1Tutorial();
+		string won = Play.Feed("swipe 2 1 DOWN", "wait 12", "dump");
 		Assert.Contains("pnlGameWin", won);
 		Assert.Matches("lblStageNum \"1\"\n +lblScore \"[^\"]+\"\n +lblScoreNum \"[1-9][0-9,]*\"", won);
 
@@ -46,5 +51,28 @@ public class PlayStageTests : ProgramRun
 		Assert.StartsWith("scene StageSelect", back);
 		Assert.Matches("Stage_02\n +imgPoint \\[WorldMap_Select\\]", back);
 		Assert.Equal(2, PlayerInfo.instance.currStage);
+	}
+
+	// Stage 15, the first episode's gate, played from a record that has cleared stages 1 to 14: its win tells of
+	// the episode's clear, then the gate's ticket panel offers to buy the next episode or ask friends for tickets.
+	const string Stage15 = "2 3 RIGHT|5 3 UP|3 0 UP|4 2 UP|4 2 UP|5 1 RIGHT|4 1 RIGHT|4 1 UP|0 6 RIGHT|0 4 UP|4 3 UP|4 2 UP|1 1 UP|0 3 RIGHT|1 2 UP|1 4 UP|2 2 RIGHT|3 4 UP|3 6 UP|3 5 UP|1 6 UP|0 6 RIGHT|4 6 RIGHT";
+
+	[Fact]
+	public void ClearingStage15ShowsTheEpisodeClearThenTheGate()
+	{
+		Play.Launch(data);
+		UserRecord me = Launcher.Server.NewUser("guest");
+		me.frontier = 15;
+		for (int n = 1; n < 15; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
+		Launcher.Server.Users.Add(me.userId, me);
+		Play.ToWorldMap();
+		Play.Feed("click Stage_15/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10");
+		foreach (string swap in Stage15.Split('|')) Play.Feed("swipe " + swap, "wait 3");
+		Assert.Contains("pnlGameWin", Play.Feed("wait 30", "dump"));
+
+		string popup = Play.Feed("click btnNext", "wait 2", "click btnClose", "wait 10", "dump");
+		Assert.Contains("lblText \"Episode 1 cleared!\\nOpen the next episode.\"", popup);
+		string gate = Play.Feed("click btnBack", "wait 2", "dump");
+		Assert.Matches("pnlTicketNeed\n(.*\n)*? +btnBuy\n +lblCost \"30\"\n +btnFriend\n", gate);
 	}
 }

@@ -175,6 +175,16 @@ public class SocialTests : ProgramRun
 		Assert.Contains("lblText \"" + lormevex.ErrorMsgString.getErrStr(760).msg + "\"", screen);
 	}
 
+	// A friend's heart accepted from the mailbox: its row stays, shown as accepted, and sends no second accept.
+	[Fact]
+	public void AcceptedMailRowShowsAcceptedAndSendsNoSecondAccept()
+	{
+		Start((m, ann) => { m.life = 3; m.mail["H1"] = Mail(0, "LIFE", 1, Ann); });
+		string accepted = Play.Feed("click btnMessage", "wait 1", "click btnOk", "wait 1", "dump");
+		Assert.Matches("itemMessage\\(Clone\\)\n +lblDesc \"From a friend\"\n +photoFace\n +btnOk\n +imgSmallIcon", accepted);
+		Assert.DoesNotContain(lormevex.ErrorMsgString.getErrStr(760).msg, Play.Feed("click btnOk", "wait 1", "dump"));
+	}
+
 	// A friend's heart request is answered through the shared confirmation: No keeps it, Yes sends the heart.
 	[Fact]
 	public void HeartRequestIsConfirmedBeforeTheHeartGoes()
@@ -270,8 +280,9 @@ public class SocialTests : ProgramRun
 	public void WinIsPostedAndBoastedToTheFriendPassed()
 	{
 		UserRecord me = Start((m, ann) => { m.frontier = 1; m.stages.Clear(); ann.stages[1] = new P_Stage { score = 1, star = 1 }; });
-		Play.Feed("click Stage_01/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10",
-			"swipe 2 5 UP", "wait 3", "swipe 2 1 DOWN", "wait 12", "click btnNext", "wait 2");
+		Play.Feed("click Stage_01/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10");
+		Play.Stage1Tutorial();
+		Play.Feed("swipe 2 1 DOWN", "wait 12", "click btnNext", "wait 2");
 		Assert.Contains("lblText \"Posted to your LINE timeline.\"", Play.Feed("click btnShare", "wait 1", "click btnYes", "wait 1", "dump"));
 		ToS_WRITE_TIMELINE post = Assert.Single(me.timeline);
 		Assert.Equal((int)SEND_TYPE_TIMELINE.NewRecord, post.feedNo);

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Security.Cryptography;
 using Xunit;
 
@@ -14,6 +15,15 @@ public class ValueProtectionTests
 
 		gold._value[0] ^= 0x01;
 		Assert.Equal(0, (int)gold);
+	}
+
+	// The in-game counters (InGameData's score, moves, ...) read back what was stored but do not hold it plain.
+	[Fact]
+	public void InGameCounterIsNotHeldPlain()
+	{
+		object score = (Xint)123456;
+		Assert.Equal(123456, (int)(Xint)score);
+		Assert.DoesNotContain(typeof(Xint).GetFields(BindingFlags.NonPublic | BindingFlags.Instance), f => Equals(f.GetValue(score), 123456));
 	}
 
 	[Fact]
