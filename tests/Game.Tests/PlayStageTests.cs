@@ -54,7 +54,7 @@ public class PlayStageTests : ProgramRun
 	}
 
 	// Stage 15, the first episode's gate, played from a record that has cleared stages 1 to 14: its win tells of
-	// the episode's clear, then the gate's ticket panel offers to buy the next episode or ask friends for tickets.
+	// the episode's clear, then the gate's ticket panel offers to buy the next episode or ask friends for tickets; bought, it opens stage 16.
 	const string Stage15 = "2 3 RIGHT|5 3 UP|3 0 UP|4 2 UP|4 2 UP|5 1 RIGHT|4 1 RIGHT|4 1 UP|0 6 RIGHT|0 4 UP|4 3 UP|4 2 UP|1 1 UP|0 3 RIGHT|1 2 UP|1 4 UP|2 2 RIGHT|3 4 UP|3 6 UP|3 5 UP|1 6 UP|0 6 RIGHT|4 6 RIGHT";
 
 	[Fact]
@@ -74,5 +74,11 @@ public class PlayStageTests : ProgramRun
 		Assert.Contains("lblText \"Episode 1 cleared!\\nOpen the next episode.\"", popup);
 		string gate = Play.Feed("click btnBack", "wait 2", "dump");
 		Assert.Matches("pnlTicketNeed\n(.*\n)*? +btnBuy\n +lblCost \"30\"\n +btnFriend\n", gate);
+
+		// Ruby opens the next episode; its first stage plays on that episode's background.
+		string next = Play.Feed("click btnBuy", "wait 1", "click btnYes", "wait 7", "click btnReady", "wait 1", "click btnStart", "wait 10", "dump");
+		Assert.StartsWith("scene Game", next);
+		Assert.Equal(16, GameData.playStageNumber);
+		Assert.NotNull(((GameBGMgr)UnityEngine.Object.FindObjectOfType(typeof(GameBGMgr))).bgObj);
 	}
 }
