@@ -365,6 +365,11 @@ public class StageManager : MonoBehaviour
 					// 클리어 후에 다음 스테이지가 오픈되는 상태
 					state = State.StageClearOpen;
 				}
+				else if (playerInfo읽기전용.currStage == GameData.playStageNumber)
+				{
+					// Cleared, but the next stage does not open (the last stage)
+					state = State.StageClear;
+				}
 			}
 			// 에피 소드 인 경우
 			else
@@ -405,8 +410,8 @@ public class StageManager : MonoBehaviour
 	void SetShowEpisode()
 	{
 		PlayerInfo playerInfo읽기전용 = PlayerInfo.instance;
-		// StageClear and EpisodeOn are never set by UpdateState, so those cases only run if state
-		// is assigned from outside.
+		// EpisodeOn is never set by UpdateState, so that case only runs if state is assigned from
+		// outside.
 		switch (state)
 		{
 			case State.StageOn:

@@ -206,6 +206,7 @@ public class UIPnlGameWin : UIPnlView
 		if(NetworkManager.online == false)
 		{
 			RewardData reward = InGameData.rewardData;
+			SetReward(reward);
 		}
 		
 		if(NetworkManager.online == true)

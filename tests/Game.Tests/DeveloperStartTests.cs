@@ -43,6 +43,15 @@ public class DeveloperStartTests : ProgramRun
 		Assert.Contains("lblMove \"4\"", screen);
 	}
 
+	// Stage 2 of a direct start won with its one move: the win panel lists the rewards the game granted offline.
+	[Fact]
+	public void OfflineWinShowsItsRewards()
+	{
+		Play.Launch(data, "Game");
+		string screen = Play.Feed("wait 5", "swipe 2 1 DOWN", "wait 12", "dump");
+		Assert.Matches("Reward_00\n +imgIcon \\[Reward_Heart\\]\n +lblNum \"\\+1\"", screen);
+	}
+
 	[Fact]
 	public void TestLoginSignsInAfterTheDirectStartRestarts()
 	{

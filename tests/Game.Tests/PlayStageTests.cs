@@ -60,15 +60,7 @@ public class PlayStageTests : ProgramRun
 	[Fact]
 	public void ClearingStage15ShowsTheEpisodeClearThenTheGate()
 	{
-		Play.Launch(data);
-		UserRecord me = Launcher.Server.NewUser("guest");
-		me.frontier = 15;
-		for (int n = 1; n < 15; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
-		Launcher.Server.Users.Add(me.userId, me);
-		Play.ToWorldMap();
-		Play.Feed("click Stage_15/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10");
-		foreach (string swap in Stage15.Split('|')) Play.Feed("swipe " + swap, "wait 3");
-		Assert.Contains("pnlGameWin", Play.Feed("wait 30", "dump"));
+		Assert.Contains("pnlGameWin", PlayFrom(15, Stage15));
 
 		string popup = Play.Feed("click btnNext", "wait 2", "click btnClose", "wait 10", "dump");
 		Assert.Contains("lblText \"Episode 1 cleared!\\nOpen the next episode.\"", popup);
@@ -80,5 +72,36 @@ public class PlayStageTests : ProgramRun
 		Assert.StartsWith("scene Game", next);
 		Assert.Equal(16, GameData.playStageNumber);
 		Assert.NotNull(((GameBGMgr)UnityEngine.Object.FindObjectOfType(typeof(GameBGMgr))).bgObj);
+	}
+
+	// Stage 16, the last in the stage list, won for the first time: the server keeps it the current stage, and the map
+	// shows it cleared and answers again, its button opening the Ready screen and a drag scrolling the map.
+	const string Stage16 = "2 3 RIGHT|5 3 UP|0 6 RIGHT|0 4 UP|0 3 RIGHT|0 1 UP|0 4 RIGHT|1 2 RIGHT|1 2 RIGHT|2 2 RIGHT|0 3 RIGHT|2 0 RIGHT|1 4 RIGHT|1 4 RIGHT|2 0 RIGHT|0 5 RIGHT|1 2 RIGHT|3 2 UP|1 3 RIGHT|1 3 RIGHT|1 6 UP|3 2 UP|1 6 RIGHT|0 4 RIGHT|0 3 RIGHT|0 1 RIGHT|3 0 RIGHT|3 0 RIGHT|0 3 UP|2 2 RIGHT|6 5 UP|4 5 UP|0 4 UP|1 3 UP|2 4 UP|1 4 RIGHT";
+
+	[Fact]
+	public void FirstWinOfTheLastStageLeavesTheMapAnswering()
+	{
+		Assert.Contains("pnlGameWin", PlayFrom(16, Stage16));
+		string map = Play.Feed("click btnNext", "wait 2", "click btnClose", "wait 10", "dump");
+		Assert.Matches("Stage_16\n +imgPoint \\[WorldMap_Clear\\]", map);
+		Assert.Matches("pnlReady\n +lblStageNum \"16\"", Play.Feed("click Stage_16/btnStage", "wait 2", "dump"));
+		Assert.DoesNotContain("World2 <", map);
+		Assert.Contains("World2 <", Play.Feed("click btnBackReady", "wait 2", "drag 0 -600", "wait 3", "dump"));
+	}
+
+	// A guest whose record has cleared the stages before this one, the first episode's gate opened when past it, plays
+	// this stage from the map with the given swipes; returns the screen once the play has ended.
+	string PlayFrom(int stage, string swipes)
+	{
+		Play.Launch(data);
+		UserRecord me = Launcher.Server.NewUser("guest");
+		me.frontier = stage;
+		for (int n = 1; n < stage; n++) me.stages[n] = new P_Stage { score = 1000, star = 2 };
+		if (stage > 15) me.episodes[15].unlockType = 2;
+		Launcher.Server.Users.Add(me.userId, me);
+		Play.ToWorldMap();
+		Play.Feed("click Stage_" + stage.ToString("00") + "/btnStage", "wait 2", "click btnReady", "wait 1", "click btnStart", "wait 10");
+		foreach (string swap in swipes.Split('|')) Play.Feed("swipe " + swap, "wait 3");
+		return Play.Feed("wait 30", "dump");
 	}
 }
