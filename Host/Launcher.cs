@@ -53,7 +53,7 @@ namespace Host
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		}
 
-		/// <summary>Runs one input line: wait S, click NAME[#N], type NAME TEXT, swipe X Y DIR, drag DX DY, key escape, pause, resume, dump, quit.</summary>
+		/// <summary>Runs one input line: wait S, click NAME[#N], type NAME TEXT, swipe X Y DIR, drag DX DY [NAME[#N]], key escape, pause, resume, dump, quit.</summary>
 		public static void Execute(string line, TextWriter output)
 		{
 			string[] w = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -198,20 +198,26 @@ namespace Host
 		}
 
 		// Drags a finger from the middle of the screen by DX,DY pixels over a few frames, then lifts it (the world map scrolls so).
+		// Named, the finger goes down on that object, which gets NGUI's OnPress, an OnDrag a step and OnPress(false) (a list row, a gacha box).
 		static void Drag(string[] a, TextWriter output)
 		{
 			float dx, dy;
-			if (a.Length != 2 || !float.TryParse(a[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
-				|| !float.TryParse(a[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) { output.WriteLine("drag DX DY"); return; }
+			if (a.Length < 2 || a.Length > 3 || !float.TryParse(a[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+				|| !float.TryParse(a[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) { output.WriteLine("drag DX DY [NAME]"); return; }
+			GameObject go = a.Length == 3 ? FindActive(a[2]) : null;
+			if (a.Length == 3 && go == null) { output.WriteLine("no active object " + a[2]); return; }
 			Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 			Engine.SetMouse(start, true);
+			if (go != null) UICamera.Notify(go, "OnPress", true);
 			Engine.Frame();
 			for (int i = 1; i <= 5; i++)
 			{
 				Engine.SetMouse(start + new Vector3(dx * i / 5f, dy * i / 5f, 0f), true);
+				if (go != null) UICamera.Notify(go, "OnDrag", new Vector2(dx / 5f, dy / 5f));
 				Engine.Frame();
 			}
 			Engine.SetMouse(start + new Vector3(dx, dy, 0f), false);
+			if (go != null) UICamera.Notify(go, "OnPress", false);
 			Engine.Frame();
 		}
 

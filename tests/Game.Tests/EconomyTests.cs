@@ -155,4 +155,16 @@ public class EconomyTests : ProgramRun
 		Assert.Contains("lblRuby \"25\"", after);
 		Assert.Equal(5, Me().life);
 	}
+
+	// While series 1 is not complete the normal box's carousel holds series 1 and 2: a drag on the box turns it to the
+	// series-2 box, whose text and prize list follow.
+	[Fact]
+	public void NormalBoxCarouselTurnsToTheSecondSeries()
+	{
+		Play.Launch(data);
+		Play.ToWorldMap();
+		Assert.Contains("lblGachaDesc \"Normal Box\\nHolds the series 1 costumes.\"", Play.Feed("click btnGacha", "wait 1", "click btnNomalGacha", "wait 1", "dump"));
+		Assert.Contains("lblGachaDesc \"Normal Box 2\\nHolds the series 2 costumes.\"", Play.Feed("drag -400 0 gachaItem(Clone)", "wait 1", "dump"));
+		Assert.Matches("gachaSlots0\n +imgChar \\[Img_C_00_02\\]", Play.Feed("click btnItem#2", "wait 1", "dump"));
+	}
 }

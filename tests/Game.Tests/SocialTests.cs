@@ -295,4 +295,22 @@ public class SocialTests : ProgramRun
 		Assert.Equal(2, boast.type);
 		Assert.Equal(post.options["SCORE"], boast.options["SCORE"]);
 	}
+
+	// A mailbox holding more mails than it has rows: a drag on a row scrolls the list to the last mail, which is
+	// accepted from its row; a drag past the end leaves the rows on the list's last mails.
+	[Fact]
+	public void MailboxListScrollsToItsLastMail()
+	{
+		UserRecord me = Start((m, ann) =>
+		{
+			for (int n = 1; n <= 12; n++) { P_Mail mail = Mail(20, "GOLD", n); mail.text = "Mail " + n; m.mail["G" + n] = mail; }
+		});
+		int gold = me.gold;
+		Assert.DoesNotContain("lblDesc \"Mail 12\"", Play.Feed("click btnMessage", "wait 1", "dump"));
+		string end = Play.Feed("drag 0 500 itemMessage(Clone)", "wait 1", "drag 0 2000 itemMessage(Clone)", "wait 1", "dump");
+		Assert.Matches("itemMessage\\(Clone\\)\n +lblDesc \"Mail 9\"(.*\n)+ +itemMessage\\(Clone\\)\n +lblDesc \"Mail 12\"\n", end);
+		Play.Feed("click itemMessage(Clone)/btnOk#4", "wait 1");
+		Assert.Equal(gold + 12, me.gold);
+		Assert.False(me.mail.ContainsKey("G12"));
+	}
 }

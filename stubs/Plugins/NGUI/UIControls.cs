@@ -1,5 +1,5 @@
 // Stand-ins for NGUI's input controls: UIButton, UIImageButton, UIToggle, UIProgressBar/UISlider,
-// UIInput and UIScrollView. They keep state and react to the OnClick message UICamera sends;
+// UIInput, UIScrollView and UIDragScrollView. They keep state and react to the OnClick and OnDrag messages UICamera sends;
 // handlers wired in the inspector are a method name (see UICamera.Execute).
 using System.Collections.Generic;
 using UnityEngine;
@@ -90,6 +90,35 @@ public class UIInput : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-	public void ResetPosition () { }
+	public enum Movement { Horizontal, Vertical, Unrestricted }
+
+	/// <summary>The axis the content moves along, set in the inspector (NGUI's default: Horizontal).</summary>
+	public Movement movement = Movement.Horizontal;
+
+	Vector3 mStart;
+
+	void Awake () { mStart = transform.localPosition; }
+
+	/// <summary>Puts the panel, and the content in it, back where it started.</summary>
+	public void ResetPosition () { transform.localPosition = mStart; }
+
+	/// <summary>Moves the panel, and the content in it, by the finger's movement along the allowed axis.</summary>
+	public void Drag (Vector2 delta)
+	{
+		if (movement == Movement.Horizontal) delta.y = 0f;
+		else if (movement == Movement.Vertical) delta.x = 0f;
+		transform.localPosition = transform.localPosition + new Vector3(delta.x, delta.y, 0f);
+	}
+
 	public virtual void UpdateScrollbars (bool recalculateBounds) { }
+}
+
+/// <summary>On a list row's collider: hands the OnDrag that UICamera sends the row to the UIScrollView above it.</summary>
+public class UIDragScrollView : MonoBehaviour
+{
+	void OnDrag (Vector2 delta)
+	{
+		UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (sv != null) sv.Drag(delta);
+	}
 }
