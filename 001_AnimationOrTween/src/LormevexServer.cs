@@ -545,7 +545,7 @@ public class LormevexServer : MonoBehaviour {
 		}
 		else if (data is ToC_MAIL_LIST)
 		{
-			UpdateMailList(((ToC_MAIL_LIST)data).mailList);
+			UpdateMailList(((ToC_MAIL_LIST)data).mailList, false);
 		}
 		else if (data is ToC_ACCEPT_MAIL)
 		{
@@ -562,7 +562,7 @@ public class LormevexServer : MonoBehaviour {
 					GameData.mailRewards.Add(reward);
 				}
 			}
-			UpdateMailList(accept.mailList);
+			UpdateMailList(accept.mailList, !string.IsNullOrEmpty(accept.mailCode));
 			GameData.episodeOpenStage = accept.openStage;
 			OpenStage(GameData.episodeOpenStage);
 		}
@@ -746,9 +746,10 @@ public class LormevexServer : MonoBehaviour {
 		}
 	}
 
-	// Mail items on screen keep their P_Mail objects, so known mails are updated in place, and a mail
-	// the server has taken is left with amount 0, which its item shows as accepted.
-	void UpdateMailList(Dictionary<string, P_Mail> mailList)
+	// Mail items on screen keep their P_Mail objects, so known mails are updated in place. A mail the
+	// server has taken gets amount 0, which its item shows as accepted; after a single accept it stays
+	// in the list (the rows and pnlGetMessage still read it), and the next mail list drops it.
+	void UpdateMailList(Dictionary<string, P_Mail> mailList, bool keepTaken)
 	{
 		if (mailList == null) return;
 		List<string> gone = new List<string>();
@@ -759,7 +760,7 @@ public class LormevexServer : MonoBehaviour {
 		foreach (string code in gone)
 		{
 			GameData.mailList[code].amount = 0;
-			GameData.mailList.Remove(code);
+			if (!keepTaken) GameData.mailList.Remove(code);
 		}
 		foreach (KeyValuePair<string, P_Mail> pair in mailList)
 		{

@@ -312,5 +312,12 @@ public class SocialTests : ProgramRun
 		Play.Feed("click itemMessage(Clone)/btnOk#4", "wait 1");
 		Assert.Equal(gold + 12, me.gold);
 		Assert.False(me.mail.ContainsKey("G12"));
+		// The accepted mail keeps its row until the list is fetched again: dragging on shows each row its own mail.
+		List<string> log = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => log.Add(text));
+		string top = Play.Feed("drag 0 -2500 itemMessage(Clone)", "wait 1", "dump");
+		Assert.Matches("itemMessage\\(Clone\\)\n +lblDesc \"Mail 1\"\n(.*\n)+ +itemMessage\\(Clone\\)\n +lblDesc \"Mail 8\"\n", top);
+		Assert.Matches("itemMessage\\(Clone\\)\n +lblDesc \"Mail 9\"(.*\n)+ +itemMessage\\(Clone\\)\n +lblDesc \"Mail 12\"\n", Play.Feed("drag 0 2500 itemMessage(Clone)", "wait 1", "dump"));
+		Assert.DoesNotContain(log, line => line.Contains("Exception"));
 	}
 }
