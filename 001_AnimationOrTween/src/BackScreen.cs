@@ -54,8 +54,8 @@ public class BackScreen : MonoBehaviour
 
     public void SetDefaultAlpha()
     {
-        // This hands 200 to panel.alpha, which is not divided by 255 like the fade path.
-        SetAlphaValue(defaultAlpha);
+        // panel.alpha runs on a 0-1 scale, so 200 is divided by 255 like the fade path.
+        SetAlphaValue(defaultAlpha / 255.0f);
     }
 
     public void SetAlphaValue(float value)
