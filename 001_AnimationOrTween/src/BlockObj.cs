@@ -242,8 +242,8 @@ public class BlockObj : MonoBehaviour {
 	public void RemoveAllEffect()
 	{
 		// Each pass removes nothing from fxTrans itself except through the managers, and
-		// DestroyImmediate on a child shifts later indices.
-		for(int i=0; i<fxTrans.childCount; i++)
+		// DestroyImmediate on a child shifts later indices, so the children are walked from the last.
+		for(int i=fxTrans.childCount-1; i>=0; i--)
 		{
 			GameObject fxChildObj = fxTrans.GetChild(i).gameObject;
 			BlockEffect blockFx = fxChildObj.GetComponent<BlockEffect>();
