@@ -59,9 +59,9 @@ public class BlockTouch : MonoBehaviour {
 	
 	void Update()
 	{
-		// Drag handling runs while initialised even outside PLAY. The state check in DownPressed
+		// Drag handling runs only while initialised and in PLAY. The state check in DownPressed
 		// stops new drags from starting.
-		if(!_initTouch && gm.playState != PLAY_STATE.PLAY)
+		if(!_initTouch || gm.playState != PLAY_STATE.PLAY)
 		{
 			return;
 		}
