@@ -43,7 +43,7 @@ public class BoxDragScrollView : MonoBehaviour
 
         // mAutoFind marks a scroll view taken from the parents, which may be looked up again
         // later.
-        if (scrollView == null)
+        if (scrollView == null || (mAutoFind && mScroll == scrollView))
         {
             scrollView = sv;
             mAutoFind = true;
