@@ -99,9 +99,9 @@ public class BoxGrid : MonoBehaviour
     // if item position need to be update, update item position
     void reposition()
     {
-        // An index outside the allowed range is rejected by the setter, so the rows keep the
-        // previous first index.
-        index = checkFirstIndex();
+        // The first index is clamped to the range the setter accepts, so a list scrolled to its
+        // end still lays the rows around the visible area.
+        index = Mathf.Clamp(checkFirstIndex(), 0, Mathf.Max(0, dataList.Count - itemList.Count));
 
         int num = 0;
         foreach (UIListGridItemBase item in itemList)
@@ -397,7 +397,7 @@ public class BoxGrid : MonoBehaviour
             return (int)Mathf.FloorToInt(panelTf.localPosition.y / cellHeight);
         }
         {
-            return (int)Mathf.FloorToInt(panelTf.localPosition.x / cellWidth);
+            return (int)Mathf.FloorToInt(-panelTf.localPosition.x / cellWidth);
         }
     }
 
@@ -606,6 +606,10 @@ public class BoxGrid : MonoBehaviour
                     Destroy(_tran.gameObject);
                 }
             }
+            itemList.Clear();
+            itemPool = null;
+            itemPoolIndex = 0;
+            itemItemPoolLength = 0;
         }
         else
         {
