@@ -2199,6 +2199,7 @@ public class Character : MonoBehaviour
 		
 		
 		int changeNormalCount = _gm.GetChangeNormalCellCount();
+		subtractCount = Mathf.Min(subtractCount, changeNormalCount);
 		int normalCount = 0;
 		while(changeNormalCount != 0 && normalCount != subtractCount)
 		{
