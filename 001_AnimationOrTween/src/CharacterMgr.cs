@@ -648,10 +648,17 @@ public class CharacterMgr : MonoBehaviour {
     /// </summary>
     public void AddKnockDownCharacter(Character chara) {
         if(_wantCharaNum != -1 && _activeCharacters [_wantCharaNum] == chara) {
+            chara.SetWantFood(false);
+            wantBubble.HideBubble();
             _wantCharaNum = -1;
             _timer = 0;
             isWantFood = false;
+            ClearTurn();
         }
+
+        int removedIdx = _activeCharacters.IndexOf(chara);
+        if(_wantCharaNum != -1 && removedIdx != -1 && removedIdx < _wantCharaNum)
+            _wantCharaNum--;
 
         if(_activeCharacters.Contains(chara))
             _activeCharacters.Remove(chara);
