@@ -28,6 +28,7 @@ public class ELog : MonoBehaviour {
 	public string ServerIPAdress = "203.0.113.28";
 	public int ServerPort = 3001;
 	private Socket m_Socket;
+	private bool m_Connecting = false;
 		
 	byte[] Sendbyte;
 	
@@ -60,7 +61,8 @@ public class ELog : MonoBehaviour {
 	
 	public void connectServer() {
 		// Reuses an open socket; a failed connect is logged and SEND then skips sending.
-		if (m_Socket == null || !m_Socket.Connected) {
+		if (!m_Connecting && (m_Socket == null || !m_Socket.Connected)) {
+			m_Connecting = true;
 			try {
 				if (m_Socket == null) {
 					m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -76,6 +78,9 @@ public class ELog : MonoBehaviour {
 			}
 			catch (SocketException ex) {
 				Debug.Log("Socket connect error! : " + ex.ToString());
+			}
+			finally {
+				m_Connecting = false;
 			}
 		}
 	}
