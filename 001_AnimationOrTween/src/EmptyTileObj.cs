@@ -230,9 +230,10 @@ public class EmptyTileObj : MonoBehaviour {
         } else {
             imgRightUp_s.gameObject.SetActive(false);
         }
-        // Branches are mutually exclusive; FlipX is set on some and never reset on others, so the
-        // flip may carry over from an earlier dressing.
+        // Branches are mutually exclusive; FlipX is cleared first and set only by the mirrored
+        // shapes.
         bool isActive = false;
+        imgMerge.FlipX = false;
         if (!flag2 && !flag7 && !flag4 && !flag5) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_AllEmpty");
