@@ -170,8 +170,8 @@ public class GameMgr : MonoBehaviour
                 // PAUSE or CONTINUE reuses the running loops instead of stacking a second copy.
                 if (prevState == PLAY_STATE.START)
                 {
-                    StartCoroutine(UpdateBoard());
-                    StartCoroutine(BoardCheckLooper());
+                    StartCoroutine("UpdateBoard");
+                    StartCoroutine("BoardCheckLooper");
                 }
                 break;
 
@@ -223,7 +223,7 @@ public class GameMgr : MonoBehaviour
                 // starts.
                 lastEventStep = LastEventStep.STEP1;
 
-                StartCoroutine(LastEvent());
+                StartCoroutine("LastEvent");
                 break;
         }
     }
@@ -3771,7 +3771,7 @@ public class GameMgr : MonoBehaviour
 
     public void StartWinCheck()
     {
-        StartCoroutine(RutineWinCheck());
+        StartCoroutine("RutineWinCheck");
     }
 
     public void EndWinCheck()
