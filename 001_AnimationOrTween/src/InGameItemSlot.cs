@@ -17,6 +17,7 @@ public class InGameItemSlot
 	
 	private state	_state;
 	private bool	_lock;
+	private string	_bgSpriteName;
 	
 	private enum state
 	{
@@ -42,16 +43,18 @@ public class InGameItemSlot
 	
 	public void SetItemData( string itemCode )
 	{
+		if( _lock && _bgSpriteName != null ) btnGO.transform.FindChild( "imgBG" ).GetComponent<UISprite>().spriteName = _bgSpriteName;
 		_lock = false;
 		
 		// Undoes the hiding done by SetLock when the slot is reused for a real item.
 		btnGO.transform.FindChild( "imgCountBG" ).gameObject.SetActive( true );
 		btnGO.transform.FindChild( "imgBG" ).gameObject.SetActive( true );
+		imgItemIcon.gameObject.SetActive( true );
 		
 		StoreItemData item = StoreDatas.instance.GetMyStoreItemData( itemCode );
 		
 		// When the lookup returns null, itemData is still set to null, and the click and Update
-		// paths would then dereference it.
+		// paths then skip the slot.
 		if (item != null) {			
 			imgItemIcon.spriteName = ImageNameData.GetImage( item.itemCode );
 			if( item.quentity > 0 )
@@ -75,6 +78,7 @@ public class InGameItemSlot
 	
 	public void SetLock()
 	{
+		if( !_lock ) _bgSpriteName = btnGO.transform.FindChild( "imgBG" ).GetComponent<UISprite>().spriteName;
 		_lock = true;
 		btnGO.transform.FindChild( "imgBG" ).GetComponent<UISprite>().spriteName = "Inp_BtnItem00_lock";
 		btnGO.transform.FindChild( "imgCountBG" ).gameObject.SetActive( false );
@@ -88,7 +92,7 @@ public class InGameItemSlot
 	
 		// Clicks are ignored unless play is the top view, live and not in tutorial or event mode,
 		// so a booster never fires over a popup or mid-move.
-		if( !UIMgr.instance.IsTopView( UI_VIEW.PLAY ) || _lock ||
+		if( !UIMgr.instance.IsTopView( UI_VIEW.PLAY ) || _lock || itemData == null ||
 			gm.charaMgr.IsTutorialMode ||
 			gm.playState != PLAY_STATE.PLAY ||
 			!gm.checkedPossibleMove ||
@@ -139,7 +143,7 @@ public class InGameItemSlot
 	
 	private void OnUseItem( string itemCode )
 	{
-		if( itemData.itemCode == itemCode )
+		if( itemData != null && itemData.itemCode == itemCode )
 		{
 			UpdateItemNum();
 		}
@@ -156,7 +160,7 @@ public class InGameItemSlot
 	
 	private void OnBuyItem( string itemCode )
 	{
-		if( itemData.itemCode == itemCode )
+		if( itemData != null && itemData.itemCode == itemCode )
 		{
 			if( itemData.quentity > 0 )
 			{
@@ -184,7 +188,7 @@ public class InGameItemSlot
 	/// </summary>
 	public void Update( GameMgr gm )
 	{
-		if( _lock ) return;
+		if( _lock || itemData == null ) return;
 		
 		string itemCode = itemData.itemCode;
 		
