@@ -234,9 +234,10 @@ public class LormevexServerConnecter : MonoBehaviour {
 
 		state = CONNECTER_STATE.BUSY;
 
+		float startTime = Time.time;
 		while( !www.isDone && www.error == null && temTimer < reqObj.timeOut ) {
-			temTimer += Time.deltaTime;
 			yield return new WaitForSeconds(0.3f);
+			temTimer = Time.time - startTime;
 		}
 
 		if(temTimer >= reqObj.timeOut ) 
@@ -265,6 +266,7 @@ public class LormevexServerConnecter : MonoBehaviour {
 		}
 		else if(www.isDone)
 		{
+			try {
 			checkTime = Time.time-checkTime;
 			
 			string hashStr = string.Empty;
@@ -328,6 +330,11 @@ public class LormevexServerConnecter : MonoBehaviour {
 				if(reqObj.onReqComplete != null) {
 					reqObj.onReqComplete(reqObj.cmd, bData);
 				}
+			}
+			} catch(Exception e) {
+				Debug.LogError(e.Message);
+				string message = TextDatas.GetText(1070022);
+				ServerError(reqObj.cmd, 3, message);
 			}
 		}
 		
