@@ -407,9 +407,9 @@ public class MatchGroupMgr : MonoBehaviour
 		Cell cell1 = null, cell2 = null;
 		for(int i=1 ; i<=maxLine ; i++)
 		{
-			// The loop ends early only once both horizontal sides are blocked. The vertical flags
-			// never end it, so a vertical-only spread runs through all maxLine steps.
-			if( isLeftStop && isRightStop)
+			// The loop ends early only once both horizontal sides are blocked and, when spreading
+			// vertically, both vertical sides too. A vertical-only spread runs through all maxLine steps.
+			if( isLeftStop && isRightStop && (!isVertical || (isUpStop && isBottomStop)))
 			{
 				break;
 			}
