@@ -211,13 +211,38 @@ public class PhotoDownLoaderTK2D : MonoBehaviour
         StartCoroutine(_doDownLoad());
 	}
 	
+	private bool isDownloading = false;
+	private bool isInterrupted = false;
+	
+	void OnDisable()
+	{
+		// A stopped coroutine would keep the shared lock, so it is released here.
+		if (!isDownloading) return;
+		
+		isDownloading = false;
+		isInterrupted = true;
+		isLoaded = false;
+		isStackDownload = false;
+		nextDown();
+	}
+	
+	void OnEnable()
+	{
+		if (!isInterrupted) return;
+		
+		isInterrupted = false;
+		addDownLoadStack(this);
+	}
+	
 	public IEnumerator _doDownLoad() 
 	{		
 		isStackDownload = true;
+		isDownloading = true;
 
         WWW www = new WWW (url);		
 		
 		yield return www;
+		isDownloading = false;
 		
 		// isLoaded stays true after an error, so this loader is skipped until init resets it.
 		if (www.error != null)
