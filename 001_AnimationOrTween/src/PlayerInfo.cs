@@ -490,9 +490,9 @@ public class PlayerInfo
 			if(stageNumber == currStage)
 			{
 				PlayResultData.SetClearEvent(stageNumber);
-				// currStage moves past stageNumber only for an unlocked episode stage; otherwise
+				// currStage moves past stageNumber unless it is a locked episode stage; then
 				// it is reassigned unchanged.
-				if (StageManager.instacne.IsEpisodeStage(stageNumber) && StageManager.instacne.IsEpisodeUnlock(stageNumber) == true) {
+				if (!StageManager.instacne.IsEpisodeStage(stageNumber) || StageManager.instacne.IsEpisodeUnlock(stageNumber) == true) {
 					currStage = stageNumber + 1;
 				}
 				else {
