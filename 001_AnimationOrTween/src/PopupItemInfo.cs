@@ -28,8 +28,8 @@ public class PopupItemInfo : UIPnlView {
     /// </summary>
     bool stopHide;
     /// <summary>
-    /// Kept between shows: a later dataStr with fewer than four fields reuses the previous
-    /// random-box code and charId.
+    /// Set from dataStr's third and fourth fields; a dataStr with fewer than four fields clears
+    /// the random-box code.
     /// </summary>
     string randomBoxitemCode = string.Empty;
     int charId;
@@ -111,6 +111,8 @@ public class PopupItemInfo : UIPnlView {
             randomBoxitemCode = dataArr[2];
             string _charId = dataArr[3];
             charId = int.Parse(_charId);
+        } else {
+            randomBoxitemCode = string.Empty;
         }
 
         imgIcon.gameObject.SetActive(false);
