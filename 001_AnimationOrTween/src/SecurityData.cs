@@ -105,7 +105,7 @@ public class SecurityData {
 			sourceByte = Convert.FromBase64String(str);
 			memoryStream = new MemoryStream(sourceByte, 0, sourceByte.Length);
 			cryptoProvider = new TripleDESCryptoServiceProvider();
-			transform = cryptoProvider.CreateDecryptor(ConvertStringToByteArray(key), ConvertStringToByteArray(iv));
+			transform = cryptoProvider.CreateDecryptor(ConvertStringToByteArrayA(key), ConvertStringToByteArrayA(iv));
 			cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Read);
 			reader = new StreamReader(cryptoStream);
 			resultString = reader.ReadToEnd();
