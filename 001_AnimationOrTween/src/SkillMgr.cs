@@ -1206,6 +1206,7 @@ public class SkillMgr : MonoBehaviour
 
 	void OnClose(GameObject go)
 	{
+		_currentUseItemCode = null;
 		_gm.OffBoardBackDimmed();
 		_gm.tileMgr.SetNormalTiles();
 		_gm.charaMgr.OnBubble();
