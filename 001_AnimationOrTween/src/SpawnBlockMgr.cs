@@ -270,7 +270,7 @@ public class SpawnBlockMgr : MonoBehaviour
 		
 
 		// スポーン色の順番が決まっていないため、固定で持って上限設定
-		for( ;_spawnInfo.colorMaxCounts[(int)randColor] != -1 && 
+		for( ;HasColorBelowCap() && _spawnInfo.colorMaxCounts[(int)randColor] != -1 && 
 			_spawnInfo.colorMaxCounts[(int)randColor] <= _gm.GetBoardColorCount(randColor);
 			randColor = this.RandomColor())
 			;
@@ -313,6 +313,19 @@ public class SpawnBlockMgr : MonoBehaviour
 		return randAbil;
 	}
 	
+	private bool HasColorBelowCap()
+	{
+		for( int idx = 0; idx < SPAWN_COLOR_MAX; ++idx )
+		{
+			if( _spawnInfo.colorMaxCounts[idx] == 0 ) continue;
+			BLOCK_COLOR c = (BLOCK_COLOR)((int)BLOCK_COLOR.C1 + idx);
+			if( _spawnInfo.colorMaxCounts[(int)c] == -1 ||
+				_spawnInfo.colorMaxCounts[(int)c] > _gm.GetBoardColorCount(c) )
+				return true;
+		}
+		return false;
+	}
+
 	public BLOCK_COLOR RandomColor()
 	{
 		int randCol = UnityEngine.Random.Range(0, _colorKindNum);
