@@ -130,4 +130,9 @@ public class StageOnFriend : MonoBehaviour {
 
     }
 
+    void OnDestroy()
+    {
+        Messenger.RemoveListener("SEND_MAIL", Noti_SendMail);
+    }
+
 }
