@@ -565,7 +565,7 @@ public class StoreDatas
             {
                 // Display tables keep only the badge name; reward tables turn e.g. "X_BG_3" into
                 // "X_3" and read character and costume from it.
-                if (!isDisplayRandomBox)
+                if (!isDisplayRandomBox && itemName.Contains("_BG_"))
                 {
 					string newItemName = itemName.Replace ("_BG_", "_");
                     string[] splits = newItemName.Split ('_');
@@ -582,7 +582,7 @@ public class StoreDatas
             else
             {
                 boxData.quentity = int.Parse(itemSplits[1]);
-                boxData.percent = float.Parse(itemSplits[2]);
+                boxData.percent = float.Parse(itemSplits[2], System.Globalization.CultureInfo.InvariantCulture);
 
                 // Summed but never used; percents are neither checked against 100 nor scaled.
                 totalPercent += boxData.percent;
