@@ -170,9 +170,12 @@ public class  TableManager {
 			}
 			else
 			{
-				// A row too short for the chosen language stores an empty string, and every later
-				// row falls back to column 1.
-				useLang = 1;
+				// A row too short for the chosen language falls back to column 1 for that row only,
+				// or stores an empty string if it has no text column.
+				if( 1 < row.Count)
+				{
+					text = (string)row[1];
+				}
 			}
 			if( textDatas.ContainsKey(key) == false)
 			{
