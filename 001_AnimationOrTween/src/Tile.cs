@@ -295,6 +295,9 @@ public class Tile {
         // Durability is set before the type because the tileType setter can redraw the front
         // sprite using durability.
         tileType = newType;
+        if (_isInit) {
+            OnTileCreate();
+        }
     }
 
     /// <summary>
