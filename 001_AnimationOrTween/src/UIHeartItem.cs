@@ -29,8 +29,7 @@ public class UIHeartItem : UIListGridItemBase
     }
 
     /// <summary>
-    /// gameUser stays null when the ID is not in appFriends, and SetItemInfo then reads its fields
-    /// with no check.
+    /// gameUser stays null when the ID is not in appFriends, and SetItemInfo is then skipped.
     /// </summary>
     public override void setData(System.Object obj)
     {
@@ -43,7 +42,10 @@ public class UIHeartItem : UIListGridItemBase
             gameUser = GameData.appFriends[id];
         }
 
-        SetItemInfo();
+        if (gameUser != null)
+        {
+            SetItemInfo();
+        }
     }
 
     private void SetItemInfo()
