@@ -76,7 +76,7 @@ public class UIIngScore : MonoBehaviour
 		}
 
 		// Odd counts reuse saved slots centred on slot 2. Even counts offset by half a width: two
-		// digits sit at centre+11 and centre−11. Five digits keep the saved positions.
+		// digits sit at centre+11 and centre−11. Five digits return to the saved positions.
 		switch (_digit)
 		{
 			case 1:
@@ -117,6 +117,14 @@ public class UIIngScore : MonoBehaviour
 
 				_setPos.x -= width;
 				imgNumber[3].transform.localPosition = _setPos;
+				break;
+			}
+			case 5:
+			{
+				for (int i=0; i<5; i++)
+				{
+					imgNumber[i].transform.localPosition = _imgLocalPos[i];
+				}
 				break;
 			}
 		}
