@@ -203,13 +203,22 @@ public class UINumber : MonoBehaviour
             {
                 num6 = num / 2 - 1;
                 num7 = num / 2;
-                num8 = this.imgNumber[num6].width / 2;
-                num9 = this.imgNumber[num7].width / 2;
+                num8 = -(this.imgNumber[num7].width / 2);
+                num9 = this.imgNumber[num6].width / 2;
+                if (num7 % 3 == 0)
+                {
+                    // A comma between the two middle digits sits at 0 and pushes them apart.
+                    Vector3 localPositionC = this.imgCommas[num7 / 3 - 1].transform.localPosition;
+                    localPositionC.x = 0f;
+                    this.imgCommas[num7 / 3 - 1].transform.localPosition = localPositionC;
+                    num8 -= this.imgCommas[num7 / 3 - 1].width / 2 + this.border;
+                    num9 += this.imgCommas[num7 / 3 - 1].width / 2 + this.border;
+                }
                 Vector3 localPosition6 = this.imgNumber[num6].transform.localPosition;
-                localPosition6.x = (float)num8;
+                localPosition6.x = (float)num9;
                 this.imgNumber[num6].transform.localPosition = localPosition6;
                 localPosition6 = this.imgNumber[num7].transform.localPosition;
-                localPosition6.x = (float)(-(float)num9);
+                localPosition6.x = (float)num8;
                 this.imgNumber[num7].transform.localPosition = localPosition6;
             }
             else
@@ -229,6 +238,7 @@ public class UINumber : MonoBehaviour
             {
                 if (m != 0 && m % 3 == 0)
                 {
+                    num5 = m / 3 - 1;
                     num8 -= this.imgCommas[num5].width / 2 + this.imgNumber[m - 1].width / 2 + this.border;
                     Vector3 localPosition8 = this.imgCommas[num5].transform.localPosition;
                     localPosition8.x = (float)num8;
@@ -246,11 +256,12 @@ public class UINumber : MonoBehaviour
             }
             num5 = 0;
             // Places lower digits rightwards from the middle the same way, with comma indices
-            // counted in their own order.
+            // taken from the group boundary.
             for (int n = num6 - 1; n >= 0; n--)
             {
-                if (n != 0 && n % 3 == 0)
+                if ((n + 1) % 3 == 0)
                 {
+                    num5 = (n + 1) / 3 - 1;
                     num9 += this.imgCommas[num5].width / 2 + this.imgNumber[n + 1].width / 2 + this.border;
                     Vector3 localPosition10 = this.imgCommas[num5].transform.localPosition;
                     localPosition10.x = (float)num9;
