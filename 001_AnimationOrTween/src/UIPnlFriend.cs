@@ -127,7 +127,7 @@ public class UIPnlFriend : UIPnlView
     private IEnumerator _draw()
     {
         // Waits briefly so the list is rebuilt after the current frame.
-        yield return new WaitForSeconds(0.01f);
+        yield return null;
         this.clear(true);
         this.draw(true);
         yield break;
@@ -179,6 +179,10 @@ public class UIPnlFriend : UIPnlView
         // Opened as a popup it closes at once through the popup manager with no scale-out.
         if (this._usePopup)
         {
+            if (SceneManager.instance.state == SCENE_STATE.PLAY)
+            {
+                Time.timeScale = 1f;
+            }
             PopupManager.instance.OnClosePopup("back");
             this.OffPnlView();
         }
