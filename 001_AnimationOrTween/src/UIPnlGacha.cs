@@ -162,8 +162,8 @@ public class UIPnlGacha : UIPnlView { // class start
         string result = string.Empty;
         // 특별 일반 뽑기
         if (StoreDatas.instance.randomBoxDisplayDatas.ContainsKey("R_Normal_01") == true && pi.HasAllRandomBoxChar("R_Normal_01") == false) {
-            // The trailing '|' is kept even when R_Normal_02 is not appended, so the split list
-            // then ends with an empty code.
+            // A trailing '|' left here when R_Normal_02 is not appended is trimmed before
+            // returning.
             result += "R_Normal_01|";
         }
         
@@ -177,7 +177,7 @@ public class UIPnlGacha : UIPnlView { // class start
             result = "R_Badge_01";
         }
 
-        return result;
+        return result.TrimEnd('|');
     }
     
 
