@@ -140,11 +140,15 @@ public class UIPnlGameWin : UIPnlView
 	{
 		iTween.ScaleTo(gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.5f, "easetype", iTween.EaseType.easeOutBack));
 		yield return new WaitForSeconds(0.5f);
-		// Stars appear only after the 0.5 s panel grow. With zero stars the input lock is not
+		// Stars appear only after the 0.5 s panel grow. With zero stars the input lock is
 		// released here.
 		if (_starLevel > 0)
 		{
 			StartCoroutine(ShowStarLevel());
+		}
+		else
+		{
+			_inputLock = false;
 		}
 	}
 	
