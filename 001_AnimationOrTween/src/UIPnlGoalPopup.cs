@@ -28,6 +28,7 @@ public class UIPnlGoalPopup : UIPnlView
 	private Vector3 _lastWorldPos;
 	
 	private bool _isPlaying = false;
+	private Vector3 _goal0LocalPos;
 	
 	
 	protected override void Awake()
@@ -53,6 +54,7 @@ public class UIPnlGoalPopup : UIPnlView
 			imgGoalBlocks[i] = goalTrans[i].FindChild("imgBlock").GetComponent<UISprite>();
 			lblGoalCounts[i] = goalTrans[i].FindChild("lblNum").GetComponent<UILabel>();
 		}
+		_goal0LocalPos = goalTrans[0].localPosition;
 		// The popup starts off-screen on the left at -770. The target and exit positions are
 		// converted to world space once, here.
 		transform.localPosition = initPos;
@@ -118,6 +120,10 @@ public class UIPnlGoalPopup : UIPnlView
 		}
 		else
 		{
+			lblGoalCounts[0].gameObject.SetActive(true);
+			imgGoalBlocks[0].gameObject.SetActive(true);
+			lblGoalCounts[1].gameObject.SetActive(true);
+			imgGoalBlocks[1].gameObject.SetActive(true);
 			lblGoalDesc.gameObject.SetActive(false);
 		}
 		
@@ -128,12 +134,16 @@ public class UIPnlGoalPopup : UIPnlView
 			int count2 = WinDefine.GetGoalCount(goalType);
 			lblGoalCounts[i].text = count2.ToString();
 		}
-		// A lone goal is centred at x = 0. That position stays in place for later stages.
+		// A lone goal is centred at x = 0. Otherwise the first slot returns to its original position.
 		if(count == 1)
 		{
 			Vector3 pos = goalTrans[0].transform.localPosition;
 			pos.x = 0;
 			goalTrans[0].localPosition = pos;
+		}
+		else
+		{
+			goalTrans[0].localPosition = _goal0LocalPos;
 		}
 	}
 	
