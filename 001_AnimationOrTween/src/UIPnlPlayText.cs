@@ -61,9 +61,12 @@ public class UIPnlPlayText : UIPnlView
 		{
             _imgText.mainTexture = texLBonus;
         }
+		else if (text == PLAY_POPUP_TEXT.Text_Fever)
+		{
+            _imgText.mainTexture = texFever;
+        }
 
-        // Texture types without a matching branch keep the previous texture but are still resized
-        // to it.
+        // The image is resized to the chosen texture.
         _imgText.MakePixelPerfect();
 	}
 	
