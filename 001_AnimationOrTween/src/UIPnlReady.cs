@@ -325,15 +325,15 @@ public class UIPnlReady : UIPnlView
 			lblGoalDesc.gameObject.SetActive(false);
 		}
 
-		// With one goal, that goal is centred. With two goals, the saved positions are restored.
-		// Three or four goals keep whatever positions the slots already have.
+		// With one goal, that goal is centred. With two or more goals, the saved positions of the
+		// first two slots are restored. The other slots keep whatever positions they already have.
 		if( count == 1 )
 		{
 			Vector3 pos = goalTrans[0].transform.localPosition;
 			pos.x = 0;
 			goalTrans[0].transform.localPosition = pos;
 		}
-		else if( count == 2 )
+		else if( count >= 2 )
 		{
 			Vector3 pos = goalTrans[0].transform.localPosition;
 			pos.x = goalPosX[0];
@@ -621,7 +621,7 @@ public class UIPnlReady : UIPnlView
 		}
 
 		// A heart count of -1 means unlimited hearts and passes this check. On the offline path
-		// the decrement then lowers it to -2.
+		// the decrement skips it, so it stays -1.
 		if((PlayerInfo.instance.heart > 0)
 			|| PlayerInfo.instance.heart == -1)	// 무한하트는 -1
 		{
@@ -650,7 +650,8 @@ public class UIPnlReady : UIPnlView
 				// Offline play spends the heart here and starts at once. Online play leaves the
 				// heart count alone in this method and waits for the "PLAY_GAME" notification,
 				// which runs the same start coroutine.
-				PlayerInfo.instance.heart--;
+				if(PlayerInfo.instance.heart != -1)
+					PlayerInfo.instance.heart--;
 				Messenger.Broadcast("RefreshMoneyInfo");
 
 				StartCoroutine(_startGame());
