@@ -126,6 +126,9 @@ public class UIPnlHeart : UIPnlView
 		base.Hide();
 		// A popup skips the close tween and returns control to the popup manager immediately.
 		if (_usePopup){
+			if (SceneManager.instance.state == SCENE_STATE.PLAY){
+				Time.timeScale = 1;
+			}
 			PopupManager.instance.OnClosePopup ("back");
 			OffPnlView();
 		} else {
