@@ -170,6 +170,9 @@ public class UIPnlMessage : UIPnlView
 	{
 		base.Hide();
 		if (_usePopup){
+			if (SceneManager.instance.state == SCENE_STATE.PLAY){
+				Time.timeScale = 1;
+			}
 			PopupManager.instance.OnClosePopup ("back");
 			OffPnlView();
 		} else {
