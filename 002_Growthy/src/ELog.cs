@@ -31,6 +31,7 @@ public class ELog : MonoBehaviour {
 	private GUIText gt;
 	private GameObject go;
 	private Socket m_Socket;
+	private bool m_Connecting = false;
 	private byte[] Sendbyte;
 
 
@@ -60,8 +61,9 @@ public class ELog : MonoBehaviour {
 
 	public void connectServer()
 	{		
-		if(m_Socket==null||!m_Socket.Connected)
+		if(!m_Connecting && (m_Socket==null||!m_Socket.Connected))
 		{
+			m_Connecting = true;
 			try {
 				if(m_Socket==null)
 				{
@@ -78,6 +80,8 @@ public class ELog : MonoBehaviour {
 			
 			} catch (SocketException SocketEX) {
 				Debug.Log("Socket connect error! : "+SocketEX.ToString());
+			} finally {
+				m_Connecting = false;
 			}
 		}
 
