@@ -128,4 +128,26 @@ public class BoardRuleTests : ProgramRun
 		Assert.Equal(PLAY_STATE.WIN, gm.playState);
 		Assert.Equal(1, InGameData.GetMove());
 	}
+
+	// On a gold stage the gold spreads from an L-shaped match along both its arms: the column goes on to the
+	// board's top after the row's two sides have reached the walls.
+	[Fact]
+	public void GoldSpreadsAlongBothArmsOfAnLShapedMatch()
+	{
+		Play.Feed("swipe 2 5 UP", "wait 5", "click btnClick", "wait 1");
+		gm.winInfo.goal2 = GAME_GOAL.FILL_GOLD_TILE;
+		// Four colours in 2 x 2 tiles leave no run of three; C5 lies at 1,0 2,0 3,1 3,2 and 4,0, which moves in at 3,0.
+		for (int x = 0; x < 7; x++)
+			for (int y = 0; y < 7; y++)
+				Paint(x, y, (BLOCK_COLOR)(x % 2 + 2 * (y % 2)));
+		Paint(1, 0, BLOCK_COLOR.C5);
+		Paint(2, 0, BLOCK_COLOR.C5);
+		Paint(3, 1, BLOCK_COLOR.C5);
+		Paint(3, 2, BLOCK_COLOR.C5);
+		Paint(4, 0, BLOCK_COLOR.C5);
+		Play.Feed("swipe 4 0 LEFT", "wait 4");
+
+		for (int x = 0; x < 7; x++) Assert.Equal(1, gm.GetCell(x, 0).tile.fillGoldTile);
+		for (int y = 1; y < 7; y++) Assert.Equal(1, gm.GetCell(3, y).tile.fillGoldTile);
+	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using GameServer;
 using Host;
@@ -52,5 +54,28 @@ public class EconomyRuleTests : ProgramRun
 		Assert.Contains("lblHeart \"5\"\n        lblHeartLeftTime \"1h\"", free);
 		Assert.Equal(-1, Me().life);
 		Assert.DoesNotContain("pnlCommonPopup", Play.Feed("click btnBuy#3", "dump"));
+	}
+
+	// A badge box whose rewards list the random badge, their chances written with a decimal point, loads whole
+	// on a device whose language writes decimals with a comma.
+	[Fact]
+	public void BadgeBoxWithTheRandomBadgeLoadsOnACommaDecimalDevice()
+	{
+		string table = "{\"data\": [[40, \"R_Badge_02\", \"\", \"RandomBoxItem\", 0, 0, 100, \"RANDOM_BG|COIN\", \"RANDOM_BG:1:12.5|COIN:300:87.5\", 0]]}";
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			StoreDatas.instance.LoadDatas((List<object>)((Dictionary<string, object>)MiniJSON.Json.Deserialize(table))["data"]);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+
+		List<RandomBoxData> rewards = StoreDatas.instance.randomBoxDatas["R_Badge_02"];
+		Assert.Equal(RandomBoxData.ItemType.Badge, rewards[0].itemType);
+		Assert.Equal(12.5f, rewards[0].percent);
+		Assert.Equal(87.5f, rewards[1].percent);
 	}
 }
