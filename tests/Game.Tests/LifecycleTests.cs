@@ -5,7 +5,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// Jobs 3, 42, 43 and 44 around the world map (a guest's social buttons, the lobby tutorial, restart
+// Around the world map (a guest's social buttons, the lobby tutorial, restart
 // after a server error, suspend and resume): started as the host starts and fed the player's input lines.
 [Collection("Engine")]
 public class LifecycleTests : ProgramRun

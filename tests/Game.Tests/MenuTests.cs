@@ -6,7 +6,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// Jobs 30-37 from the world map's menu (settings, coupon, balances, guide, language, notices, popups,
+// The world map's menu (settings, coupon, balances, guide, language, notices, popups,
 // sound), played as a guest: started as the host starts and fed the player's input lines.
 [Collection("Engine")]
 public class MenuTests : ProgramRun

@@ -6,7 +6,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14 (lineup and character info), 38 (pause), 39 (in-game sound settings), 40 (continue) and the
+// The lineup and character info, pause, in-game sound settings, the continue and the
 // boosters, started as the host starts and fed the player's input lines; then the rules they rest on.
 [Collection("Engine")]
 public class PartyAndPauseTests : ProgramRun

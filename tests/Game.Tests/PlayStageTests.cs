@@ -5,7 +5,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// Jobs 13 and 41: a stage prepared on the Ready screen, played on the board and finished, won and
+// A stage prepared on the Ready screen, played on the board and finished, won and
 // lost, started as the host starts and fed the player's input lines.
 [Collection("Engine")]
 public class PlayStageTests : ProgramRun
