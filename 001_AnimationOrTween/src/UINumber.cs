@@ -108,8 +108,8 @@ public class UINumber : MonoBehaviour
     /// </summary>
     public void SetNumber(int number)
     {
-        int num = 0;
-        int num2 = 0;
+        int digitCount = 0;
+        int shownCommas = 0;
         if (number == 0)
         {
             this.SetZeroNumber();
@@ -119,163 +119,163 @@ public class UINumber : MonoBehaviour
         {
             // A comma goes on before the fourth, seventh and later digits, so 1234 lights comma 0
             // ahead of digit index 3.
-            if (num != 0 && num % 3 == 0)
+            if (digitCount != 0 && digitCount % 3 == 0)
             {
-                this.imgCommas[num2].enabled = true;
-                this.imgCommas[num2].MakePixelPerfect();
-                num2++;
+                this.imgCommas[shownCommas].enabled = true;
+                this.imgCommas[shownCommas].MakePixelPerfect();
+                shownCommas++;
             }
-            int num3 = number % 10;
+            int digit = number % 10;
             number /= 10;
-            this.imgNumber[num].enabled = true;
-            this.imgNumber[num].spriteName = string.Format(this._imgNameFormats[(int)this.kind], num3);
-            this.imgNumber[num].MakePixelPerfect();
-            num++;
+            this.imgNumber[digitCount].enabled = true;
+            this.imgNumber[digitCount].spriteName = string.Format(this._imgNameFormats[(int)this.kind], digit);
+            this.imgNumber[digitCount].MakePixelPerfect();
+            digitCount++;
         }
         // Turns off sprites left over from a longer value shown earlier.
-        for (int i = this.digits - 1; i >= num; i--)
+        for (int i = this.digits - 1; i >= digitCount; i--)
         {
             this.imgNumber[i].enabled = false;
         }
-        for (int j = this._commaCount - 1; j >= num2; j--)
+        for (int j = this._commaCount - 1; j >= shownCommas; j--)
         {
             this.imgCommas[j].enabled = false;
         }
-        int num4 = 0;
-        int num5 = 0;
+        int x = 0;
+        int commaIndex = 0;
         if (this.alignment == UINumber.Alignment.Left)
         {
             // Walks from the highest digit down so x grows from 0 rightwards; for 1234 the order
             // is 1, comma, 2, 3, 4.
-            for (int k = num - 1; k >= 0; k--)
+            for (int k = digitCount - 1; k >= 0; k--)
             {
                 if (k != 0 && k % 3 == 0)
                 {
-                    Vector3 localPosition = this.imgCommas[num5].transform.localPosition;
-                    localPosition.x = (float)num4;
-                    this.imgCommas[num5].transform.localPosition = localPosition;
-                    num4 += this.imgCommas[num5].width + this.border;
-                    num5++;
+                    Vector3 localPosition = this.imgCommas[commaIndex].transform.localPosition;
+                    localPosition.x = x;
+                    this.imgCommas[commaIndex].transform.localPosition = localPosition;
+                    x += this.imgCommas[commaIndex].width + this.border;
+                    commaIndex++;
                 }
                 Vector3 localPosition2 = this.imgNumber[k].transform.localPosition;
-                localPosition2.x = (float)num4;
+                localPosition2.x = x;
                 this.imgNumber[k].transform.localPosition = localPosition2;
-                num4 += this.imgNumber[k].width + this.border;
+                x += this.imgNumber[k].width + this.border;
             }
         }
         else if (this.alignment == UINumber.Alignment.Right)
         {
             // Walks from the ones digit up so x falls from 0 leftwards, putting the last digit at
             // the anchor.
-            for (int l = 0; l < num; l++)
+            for (int l = 0; l < digitCount; l++)
             {
                 if (l != 0 && l % 3 == 0)
                 {
-                    Vector3 localPosition3 = this.imgCommas[num5].transform.localPosition;
-                    localPosition3.x = (float)num4;
-                    this.imgCommas[num5].transform.localPosition = localPosition3;
-                    num4 -= this.imgCommas[num5].width + this.border;
-                    num5++;
+                    Vector3 localPosition3 = this.imgCommas[commaIndex].transform.localPosition;
+                    localPosition3.x = x;
+                    this.imgCommas[commaIndex].transform.localPosition = localPosition3;
+                    x -= this.imgCommas[commaIndex].width + this.border;
+                    commaIndex++;
                 }
                 Vector3 localPosition4 = this.imgNumber[l].transform.localPosition;
-                localPosition4.x = (float)num4;
+                localPosition4.x = x;
                 this.imgNumber[l].transform.localPosition = localPosition4;
-                num4 -= this.imgNumber[l].width + this.border;
+                x -= this.imgNumber[l].width + this.border;
             }
         }
         else if (this.alignment == UINumber.Alignment.Center)
         {
-            int num6 = 0;
-            int num7 = 0;
-            int num8 = 0;
-            int num9 = 0;
-            // SetNumber returns early on zero, so num is at least 1 here.
-            if (num == 0)
+            int lowMiddle = 0;
+            int highMiddle = 0;
+            int leftX = 0;
+            int rightX = 0;
+            // SetNumber returns early on zero, so digitCount is at least 1 here.
+            if (digitCount == 0)
             {
-                Vector3 localPosition5 = this.imgNumber[num6].transform.localPosition;
+                Vector3 localPosition5 = this.imgNumber[lowMiddle].transform.localPosition;
                 localPosition5.x = 0f;
                 this.imgNumber[0].transform.localPosition = localPosition5;
                 return;
             }
             // With an even digit count the two middle digits sit half their widths either side of
             // 0; with an odd count the middle digit sits at 0.
-            if (num % 2 == 0)
+            if (digitCount % 2 == 0)
             {
-                num6 = num / 2 - 1;
-                num7 = num / 2;
-                num8 = -(this.imgNumber[num7].width / 2);
-                num9 = this.imgNumber[num6].width / 2;
-                if (num7 % 3 == 0)
+                lowMiddle = digitCount / 2 - 1;
+                highMiddle = digitCount / 2;
+                leftX = -(this.imgNumber[highMiddle].width / 2);
+                rightX = this.imgNumber[lowMiddle].width / 2;
+                if (highMiddle % 3 == 0)
                 {
                     // A comma between the two middle digits sits at 0 and pushes them apart.
-                    Vector3 localPositionC = this.imgCommas[num7 / 3 - 1].transform.localPosition;
+                    Vector3 localPositionC = this.imgCommas[highMiddle / 3 - 1].transform.localPosition;
                     localPositionC.x = 0f;
-                    this.imgCommas[num7 / 3 - 1].transform.localPosition = localPositionC;
-                    num8 -= this.imgCommas[num7 / 3 - 1].width / 2 + this.border;
-                    num9 += this.imgCommas[num7 / 3 - 1].width / 2 + this.border;
+                    this.imgCommas[highMiddle / 3 - 1].transform.localPosition = localPositionC;
+                    leftX -= this.imgCommas[highMiddle / 3 - 1].width / 2 + this.border;
+                    rightX += this.imgCommas[highMiddle / 3 - 1].width / 2 + this.border;
                 }
-                Vector3 localPosition6 = this.imgNumber[num6].transform.localPosition;
-                localPosition6.x = (float)num9;
-                this.imgNumber[num6].transform.localPosition = localPosition6;
-                localPosition6 = this.imgNumber[num7].transform.localPosition;
-                localPosition6.x = (float)num8;
-                this.imgNumber[num7].transform.localPosition = localPosition6;
+                Vector3 localPosition6 = this.imgNumber[lowMiddle].transform.localPosition;
+                localPosition6.x = rightX;
+                this.imgNumber[lowMiddle].transform.localPosition = localPosition6;
+                localPosition6 = this.imgNumber[highMiddle].transform.localPosition;
+                localPosition6.x = leftX;
+                this.imgNumber[highMiddle].transform.localPosition = localPosition6;
             }
             else
             {
-                num6 = num / 2;
-                num7 = num6;
-                num8 = 0;
-                num9 = 0;
-                Vector3 localPosition7 = this.imgNumber[num6].transform.localPosition;
-                localPosition7.x = (float)num8;
-                this.imgNumber[num6].transform.localPosition = localPosition7;
+                lowMiddle = digitCount / 2;
+                highMiddle = lowMiddle;
+                leftX = 0;
+                rightX = 0;
+                Vector3 localPosition7 = this.imgNumber[lowMiddle].transform.localPosition;
+                localPosition7.x = leftX;
+                this.imgNumber[lowMiddle].transform.localPosition = localPosition7;
             }
-            num5 = 0;
+            commaIndex = 0;
             // Places higher digits leftwards from the middle by stepping half-widths of
             // neighbours, adding a comma step at each group boundary.
-            for (int m = num7 + 1; m < num; m++)
+            for (int m = highMiddle + 1; m < digitCount; m++)
             {
                 if (m != 0 && m % 3 == 0)
                 {
-                    num5 = m / 3 - 1;
-                    num8 -= this.imgCommas[num5].width / 2 + this.imgNumber[m - 1].width / 2 + this.border;
-                    Vector3 localPosition8 = this.imgCommas[num5].transform.localPosition;
-                    localPosition8.x = (float)num8;
-                    this.imgCommas[num5].transform.localPosition = localPosition8;
-                    num8 -= this.imgCommas[num5].width / 2 + this.imgNumber[m].width / 2 + this.border;
-                    num5++;
+                    commaIndex = m / 3 - 1;
+                    leftX -= this.imgCommas[commaIndex].width / 2 + this.imgNumber[m - 1].width / 2 + this.border;
+                    Vector3 localPosition8 = this.imgCommas[commaIndex].transform.localPosition;
+                    localPosition8.x = leftX;
+                    this.imgCommas[commaIndex].transform.localPosition = localPosition8;
+                    leftX -= this.imgCommas[commaIndex].width / 2 + this.imgNumber[m].width / 2 + this.border;
+                    commaIndex++;
                 }
                 else
                 {
-                    num8 -= this.imgNumber[m - 1].width / 2 + this.imgNumber[m].width / 2 + this.border;
+                    leftX -= this.imgNumber[m - 1].width / 2 + this.imgNumber[m].width / 2 + this.border;
                 }
                 Vector3 localPosition9 = this.imgNumber[m].transform.localPosition;
-                localPosition9.x = (float)num8;
+                localPosition9.x = leftX;
                 this.imgNumber[m].transform.localPosition = localPosition9;
             }
-            num5 = 0;
+            commaIndex = 0;
             // Places lower digits rightwards from the middle the same way, with comma indices
             // taken from the group boundary.
-            for (int n = num6 - 1; n >= 0; n--)
+            for (int n = lowMiddle - 1; n >= 0; n--)
             {
                 if ((n + 1) % 3 == 0)
                 {
-                    num5 = (n + 1) / 3 - 1;
-                    num9 += this.imgCommas[num5].width / 2 + this.imgNumber[n + 1].width / 2 + this.border;
-                    Vector3 localPosition10 = this.imgCommas[num5].transform.localPosition;
-                    localPosition10.x = (float)num9;
-                    this.imgCommas[num5].transform.localPosition = localPosition10;
-                    num9 += this.imgCommas[num5].width / 2 + this.imgNumber[n].width / 2 + this.border;
-                    num5++;
+                    commaIndex = (n + 1) / 3 - 1;
+                    rightX += this.imgCommas[commaIndex].width / 2 + this.imgNumber[n + 1].width / 2 + this.border;
+                    Vector3 localPosition10 = this.imgCommas[commaIndex].transform.localPosition;
+                    localPosition10.x = rightX;
+                    this.imgCommas[commaIndex].transform.localPosition = localPosition10;
+                    rightX += this.imgCommas[commaIndex].width / 2 + this.imgNumber[n].width / 2 + this.border;
+                    commaIndex++;
                 }
                 else
                 {
                     // This step adds half the border, while every other step adds the full border.
-                    num9 += this.imgNumber[n + 1].width / 2 + this.imgNumber[n].width / 2 + this.border / 2;
+                    rightX += this.imgNumber[n + 1].width / 2 + this.imgNumber[n].width / 2 + this.border / 2;
                 }
                 Vector3 localPosition11 = this.imgNumber[n].transform.localPosition;
-                localPosition11.x = (float)num9;
+                localPosition11.x = rightX;
                 this.imgNumber[n].transform.localPosition = localPosition11;
             }
         }
