@@ -176,56 +176,54 @@ public class EmptyTileObj : MonoBehaviour {
     /// sides are non-empty. Example: only the right neighbour empty gives LeftCap.
     /// </summary>
     public void DressTile(int posX, int posY) {
-        bool isEmptyTile = gm.IsEmptyTile(posX - 1, posY + 1);
-        // flag2 left, flag7 right, flag4 above, flag5 below; isEmptyTile, flag3, flag6 and flag8
-        // are the diagonals.
-        bool flag2 = gm.IsEmptyTile(posX - 1, posY);
-        bool flag3 = gm.IsEmptyTile(posX - 1, posY - 1);
-        bool flag4 = gm.IsEmptyTile(posX, posY + 1);
-        bool flag5 = gm.IsEmptyTile(posX, posY - 1);
-        bool flag6 = gm.IsEmptyTile(posX + 1, posY + 1);
-        bool flag7 = gm.IsEmptyTile(posX + 1, posY);
-        bool flag8 = gm.IsEmptyTile(posX + 1, posY - 1);
+        bool upLeftEmpty = gm.IsEmptyTile(posX - 1, posY + 1);
+        bool leftEmpty = gm.IsEmptyTile(posX - 1, posY);
+        bool downLeftEmpty = gm.IsEmptyTile(posX - 1, posY - 1);
+        bool upEmpty = gm.IsEmptyTile(posX, posY + 1);
+        bool downEmpty = gm.IsEmptyTile(posX, posY - 1);
+        bool upRightEmpty = gm.IsEmptyTile(posX + 1, posY + 1);
+        bool rightEmpty = gm.IsEmptyTile(posX + 1, posY);
+        bool downRightEmpty = gm.IsEmptyTile(posX + 1, posY - 1);
         // A straight edge shows on a side only when both perpendicular neighbours are empty, so
         // that edge runs between them.
-        if (flag2 && flag7 && !flag4) {
+        if (leftEmpty && rightEmpty && !upEmpty) {
             imgUp.gameObject.SetActive(true);
         } else {
             imgUp.gameObject.SetActive(false);
         }
-        if (flag2 && flag7 && !flag5) {
+        if (leftEmpty && rightEmpty && !downEmpty) {
             imgDown.gameObject.SetActive(true);
         } else {
             imgDown.gameObject.SetActive(false);
         }
-        if (flag4 && flag5 && !flag2) {
+        if (upEmpty && downEmpty && !leftEmpty) {
             imgLeft.gameObject.SetActive(true);
         } else {
             imgLeft.gameObject.SetActive(false);
         }
-        if (flag4 && flag5 && !flag7) {
+        if (upEmpty && downEmpty && !rightEmpty) {
             imgRight.gameObject.SetActive(true);
         } else {
             imgRight.gameObject.SetActive(false);
         }
         // A small inner corner shows where two adjacent sides are empty but the diagonal between
         // them is not.
-        if (flag2 && flag5 && !flag3) {
+        if (leftEmpty && downEmpty && !downLeftEmpty) {
             imgLeftDown_s.gameObject.SetActive(true);
         } else {
             imgLeftDown_s.gameObject.SetActive(false);
         }
-        if (flag2 && flag4 && !isEmptyTile) {
+        if (leftEmpty && upEmpty && !upLeftEmpty) {
             imgLeftUp_s.gameObject.SetActive(true);
         } else {
             imgLeftUp_s.gameObject.SetActive(false);
         }
-        if (flag7 && flag5 && !flag8) {
+        if (rightEmpty && downEmpty && !downRightEmpty) {
             imgRightDown_s.gameObject.SetActive(true);
         } else {
             imgRightDown_s.gameObject.SetActive(false);
         }
-        if (flag7 && flag4 && !flag6) {
+        if (rightEmpty && upEmpty && !upRightEmpty) {
             imgRightUp_s.gameObject.SetActive(true);
         } else {
             imgRightUp_s.gameObject.SetActive(false);
@@ -234,50 +232,50 @@ public class EmptyTileObj : MonoBehaviour {
         // shapes.
         bool isActive = false;
         imgMerge.FlipX = false;
-        if (!flag2 && !flag7 && !flag4 && !flag5) {
+        if (!leftEmpty && !rightEmpty && !upEmpty && !downEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_AllEmpty");
             mergeType = MergeType.AllEmpty;
             isActive = true;
-        } else if (!flag2 && !flag4 && !flag5 && flag7) {
+        } else if (!leftEmpty && !upEmpty && !downEmpty && rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_Three_1");
             mergeType = MergeType.LeftCap;
             isActive = true;
-        } else if (flag2 && !flag4 && !flag5 && !flag7) {
+        } else if (leftEmpty && !upEmpty && !downEmpty && !rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_Three_1");
             imgMerge.FlipX = true;
             mergeType = MergeType.RightCap;
             isActive = true;
-        } else if (!flag2 && !flag4 && flag5 && !flag7) {
+        } else if (!leftEmpty && !upEmpty && downEmpty && !rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_Three_3");
             mergeType = MergeType.UpCap;
             isActive = true;
-        } else if (!flag2 && flag4 && !flag5 && !flag7) {
+        } else if (!leftEmpty && upEmpty && !downEmpty && !rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_Three_2");
             mergeType = MergeType.DownCap;
             isActive = true;
-        } else if (!flag2 && !flag4 && flag5 && flag7) {
+        } else if (!leftEmpty && !upEmpty && downEmpty && rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_LeftUp");
             mergeType = MergeType.LeftUP;
             isActive = true;
-        } else if (flag2 && !flag4 && flag5 && !flag7) {
+        } else if (leftEmpty && !upEmpty && downEmpty && !rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_LeftUp");
             imgMerge.FlipX = true;
             mergeType = MergeType.RightUp;
             isActive = true;
-        } else if (!flag2 && flag4 && !flag5 && flag7) {
+        } else if (!leftEmpty && upEmpty && !downEmpty && rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_RightDown");
             imgMerge.FlipX = true;
             mergeType = MergeType.LeftDown;
             isActive = true;
-        } else if (flag2 && flag4 && !flag5 && !flag7) {
+        } else if (leftEmpty && upEmpty && !downEmpty && !rightEmpty) {
             imgMerge.gameObject.SetActive(true);
             imgMerge.SetSprite("Tile_RightDown");
             mergeType = MergeType.RightDown;
