@@ -59,29 +59,29 @@ public class UIPnlCharacterSelect : UIPnlView
 
     private void InitCharaEquipSlotObjs()
     {
-        Transform transform = base.transform.FindChild("ScrollView").FindChild("UIGrid");
-        int num = 0;
+        Transform grid = base.transform.FindChild("ScrollView").FindChild("UIGrid");
+        int slotIndex = 0;
         // The grid holds three equip slots per row; with maxCharaCount not a multiple of 3 the
         // last partial row stays unfilled and those entries null.
-        int num2 = PlayerInfo.instance.maxCharaCount / 3;
+        int rowCount = PlayerInfo.instance.maxCharaCount / 3;
         this._charaEquipSlots = new UICharaEquipItem[PlayerInfo.instance.maxCharaCount];
-        for (int i = 0; i < num2; i++)
+        for (int i = 0; i < rowCount; i++)
         {
             Transform parent;
             // Rows under 10 get a leading zero, so rows are named Item_00 to Item_09, then Item_10
             // onwards.
             if (i < 10)
             {
-                parent = transform.FindChild(string.Format("Item_0{0}", i));
+                parent = grid.FindChild(string.Format("Item_0{0}", i));
             }
             else
             {
-                parent = transform.FindChild(string.Format("Item_{0}", i));
+                parent = grid.FindChild(string.Format("Item_{0}", i));
             }
             for (int j = 0; j < 3; j++)
             {
-                this._charaEquipSlots[num] = parent.FindChild(string.Format("Slot_0{0}", j)).GetComponent<UICharaEquipItem>();
-                num++;
+                this._charaEquipSlots[slotIndex] = parent.FindChild(string.Format("Slot_0{0}", j)).GetComponent<UICharaEquipItem>();
+                slotIndex++;
             }
         }
     }
@@ -183,16 +183,16 @@ public class UIPnlCharacterSelect : UIPnlView
     {
         for (int i = 0; i < PlayerInfo.instance.maxCharaCount; i++)
         {
-            // Grid index maps to a type id of i % 6 and a second id of i / 6, so six per group:
-            // index 7 gives 1 and 1.
-            int num = 0 + i % 6;
-            int num2 = 0 + i / 6;
-            this._charaEquipSlots[i].Init(this, num, num2);
-            if (this._playerInfo.IsCharaEquipped(num, num2))
+            // Grid index i holds character i % 6 in costume i / 6, six to a costume: index 7 gives
+            // character 1 in costume 1.
+            int characterId = i % 6;
+            int costumeId = i / 6;
+            this._charaEquipSlots[i].Init(this, characterId, costumeId);
+            if (this._playerInfo.IsCharaEquipped(characterId, costumeId))
             {
                 this._charaEquipSlots[i].state = UICharaEquipItem.State.EQUIPEED;
             }
-            else if (!this._playerInfo.IsCharaBelongTo(num, num2))
+            else if (!this._playerInfo.IsCharaBelongTo(characterId, costumeId))
             {
                 this._charaEquipSlots[i].state = UICharaEquipItem.State.GOTOSTORE;
             }
@@ -205,7 +205,7 @@ public class UIPnlCharacterSelect : UIPnlView
                 }
                 // A type already in the party can't be equipped again, unless it is the type in
                 // the selected slot, which would be a swap.
-                if (this._playerInfo.IsCharaTypeEqupped(num) && charaTypeId != num)
+                if (this._playerInfo.IsCharaTypeEqupped(characterId) && charaTypeId != characterId)
                 {
                     this._charaEquipSlots[i].state = UICharaEquipItem.State.CANT_EQUIP;
                 }
@@ -296,9 +296,8 @@ public class UIPnlCharacterSelect : UIPnlView
         this.toolTip.transform.position = position;
         // Moves the tooltip 100 local units above the touched point before showing it at the slot
         // offset.
-        float num = 100f;
         Vector3 localPosition = this.toolTip.transform.localPosition;
-        localPosition.y += num;
+        localPosition.y += 100f;
         this.toolTip.transform.localPosition = localPosition;
         this.toolTip.ShowTip(text, this.tooltipPos[slotNum], false);
     }

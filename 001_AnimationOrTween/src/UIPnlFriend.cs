@@ -103,25 +103,25 @@ public class UIPnlFriend : UIPnlView
         this.imgEventClear03.gameObject.SetActive(false);
         // The third target is the full scale of the bar, so the bar fills at invitedCount_03 and
         // zero there would divide by zero.
-        int num = GameData.invitedCount_03;
-        int num2 = GameData.invitedCount;
-        if (num2 >= GameData.invitedCount_01)
+        int fullCount = GameData.invitedCount_03;
+        int invited = GameData.invitedCount;
+        if (invited >= GameData.invitedCount_01)
         {
             this.imgEventClear01.gameObject.SetActive(true);
         }
-        if (num2 >= GameData.invitedCount_02)
+        if (invited >= GameData.invitedCount_02)
         {
             this.imgEventClear02.gameObject.SetActive(true);
         }
-        if (num2 >= GameData.invitedCount_03)
+        if (invited >= GameData.invitedCount_03)
         {
             this.imgEventClear03.gameObject.SetActive(true);
         }
         // Clamped so the bar and count stop at the third target; 7 invites against 5 shows 5 and a
         // full bar.
-        num2 = Mathf.Min(num2, num);
-        this.sldEvent01.value = (float)num2 / (float)num;
-        this.lblEventCount01.text = num2.ToString();
+        invited = Mathf.Min(invited, fullCount);
+        this.sldEvent01.value = (float)invited / fullCount;
+        this.lblEventCount01.text = invited.ToString();
     }
 
     private IEnumerator _draw()
