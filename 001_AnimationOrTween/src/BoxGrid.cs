@@ -394,10 +394,10 @@ public class BoxGrid : MonoBehaviour
         {
             // This is the first visible data index taken from the panel offset: a panel at y = 250
             // with cellHeight 100 gives 2.
-            return (int)Mathf.FloorToInt(panelTf.localPosition.y / cellHeight);
+            return Mathf.FloorToInt(panelTf.localPosition.y / cellHeight);
         }
         {
-            return (int)Mathf.FloorToInt(-panelTf.localPosition.x / cellWidth);
+            return Mathf.FloorToInt(-panelTf.localPosition.x / cellWidth);
         }
     }
 
