@@ -63,7 +63,7 @@ public class UIPnlCharacterSelect : UIPnlView
         int slotIndex = 0;
         // The grid holds three equip slots per row; with maxCharaCount not a multiple of 3 the
         // last partial row stays unfilled and those entries null.
-        int rowCount = PlayerInfo.instance.maxCharaCount / 3;
+        int rowCount = PlayerInfo.instance.maxCharaCount / ONE_LINE_ESLOT_COUNT;
         this._charaEquipSlots = new UICharaEquipItem[PlayerInfo.instance.maxCharaCount];
         for (int i = 0; i < rowCount; i++)
         {
@@ -78,7 +78,7 @@ public class UIPnlCharacterSelect : UIPnlView
             {
                 parent = grid.FindChild(string.Format("Item_{0}", i));
             }
-            for (int j = 0; j < 3; j++)
+            for (int j = 0; j < ONE_LINE_ESLOT_COUNT; j++)
             {
                 this._charaEquipSlots[slotIndex] = parent.FindChild(string.Format("Slot_0{0}", j)).GetComponent<UICharaEquipItem>();
                 slotIndex++;
@@ -185,8 +185,8 @@ public class UIPnlCharacterSelect : UIPnlView
         {
             // Grid index i holds character i % 6 in costume i / 6, six to a costume: index 7 gives
             // character 1 in costume 1.
-            int characterId = i % 6;
-            int costumeId = i / 6;
+            int characterId = i % GameMessage.NPC.CHARA_TYPE_CNT;
+            int costumeId = i / GameMessage.NPC.CHARA_TYPE_CNT;
             this._charaEquipSlots[i].Init(this, characterId, costumeId);
             if (this._playerInfo.IsCharaEquipped(characterId, costumeId))
             {
