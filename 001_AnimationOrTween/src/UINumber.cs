@@ -208,11 +208,12 @@ public class UINumber : MonoBehaviour
                 if (highMiddle % 3 == 0)
                 {
                     // A comma between the two middle digits sits at 0 and pushes them apart.
-                    Vector3 localPositionC = this.imgCommas[highMiddle / 3 - 1].transform.localPosition;
+                    commaIndex = highMiddle / 3 - 1;
+                    Vector3 localPositionC = this.imgCommas[commaIndex].transform.localPosition;
                     localPositionC.x = 0f;
-                    this.imgCommas[highMiddle / 3 - 1].transform.localPosition = localPositionC;
-                    leftX -= this.imgCommas[highMiddle / 3 - 1].width / 2 + this.border;
-                    rightX += this.imgCommas[highMiddle / 3 - 1].width / 2 + this.border;
+                    this.imgCommas[commaIndex].transform.localPosition = localPositionC;
+                    leftX -= this.imgCommas[commaIndex].width / 2 + this.border;
+                    rightX += this.imgCommas[commaIndex].width / 2 + this.border;
                 }
                 Vector3 localPosition6 = this.imgNumber[lowMiddle].transform.localPosition;
                 localPosition6.x = rightX;
@@ -231,7 +232,6 @@ public class UINumber : MonoBehaviour
                 localPosition7.x = leftX;
                 this.imgNumber[lowMiddle].transform.localPosition = localPosition7;
             }
-            commaIndex = 0;
             // Places higher digits leftwards from the middle by stepping half-widths of
             // neighbours, adding a comma step at each group boundary.
             for (int m = highMiddle + 1; m < digitCount; m++)
@@ -244,7 +244,6 @@ public class UINumber : MonoBehaviour
                     localPosition8.x = leftX;
                     this.imgCommas[commaIndex].transform.localPosition = localPosition8;
                     leftX -= this.imgCommas[commaIndex].width / 2 + this.imgNumber[m].width / 2 + this.border;
-                    commaIndex++;
                 }
                 else
                 {
@@ -254,7 +253,6 @@ public class UINumber : MonoBehaviour
                 localPosition9.x = leftX;
                 this.imgNumber[m].transform.localPosition = localPosition9;
             }
-            commaIndex = 0;
             // Places lower digits rightwards from the middle the same way, with comma indices
             // taken from the group boundary.
             for (int n = lowMiddle - 1; n >= 0; n--)
@@ -267,7 +265,6 @@ public class UINumber : MonoBehaviour
                     localPosition10.x = rightX;
                     this.imgCommas[commaIndex].transform.localPosition = localPosition10;
                     rightX += this.imgCommas[commaIndex].width / 2 + this.imgNumber[n].width / 2 + this.border;
-                    commaIndex++;
                 }
                 else
                 {
