@@ -270,8 +270,8 @@ public class SpawnBlockMgr : MonoBehaviour
 		
 
 		// スポーン色の順番が決まっていないため、固定で持って上限設定
-		for( ;HasColorBelowCap() && _spawnInfo.colorMaxCounts[(int)randColor] != -1 && 
-			_spawnInfo.colorMaxCounts[(int)randColor] <= _gm.GetBoardColorCount(randColor);
+		for( ;_spawnInfo.colorMaxCounts[(int)randColor] != -1 && 
+			_spawnInfo.colorMaxCounts[(int)randColor] <= _gm.GetBoardColorCount(randColor) && HasColorBelowCap();
 			randColor = this.RandomColor())
 			;
 		
@@ -317,7 +317,7 @@ public class SpawnBlockMgr : MonoBehaviour
 	{
 		for( int idx = 0; idx < SPAWN_COLOR_MAX; ++idx )
 		{
-			if( _spawnInfo.colorMaxCounts[idx] == 0 ) continue;
+			// A cap of 0 leaves the colour out: no board count is below it.
 			BLOCK_COLOR c = (BLOCK_COLOR)((int)BLOCK_COLOR.C1 + idx);
 			if( _spawnInfo.colorMaxCounts[(int)c] == -1 ||
 				_spawnInfo.colorMaxCounts[(int)c] > _gm.GetBoardColorCount(c) )
