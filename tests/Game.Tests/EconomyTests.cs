@@ -166,5 +166,11 @@ public class EconomyTests : ProgramRun
 		Assert.Contains("lblGachaDesc \"Normal Box\\nHolds the series 1 costumes.\"", Play.Feed("click btnGacha", "wait 1", "click btnNomalGacha", "wait 1", "dump"));
 		Assert.Contains("lblGachaDesc \"Normal Box 2\\nHolds the series 2 costumes.\"", Play.Feed("drag -400 0 gachaItem(Clone)", "wait 1", "dump"));
 		Assert.Matches("gachaSlots0\n +imgChar \\[Img_C_00_02\\]", Play.Feed("click btnItem#2", "wait 1", "dump"));
+
+		// The coins prize's info popup, shown again, sits at the same depth as the first time.
+		Play.Feed("click gachaSlots6/btnSlot", "wait 1");
+		int depth = GameObject.Find("popupItemInfo").GetComponent<UIPanel>().depth;
+		Play.Feed("click popupItemInfo/btnBack", "wait 1", "click gachaSlots6/btnSlot", "wait 1");
+		Assert.Equal(depth, GameObject.Find("popupItemInfo").GetComponent<UIPanel>().depth);
 	}
 }

@@ -129,11 +129,12 @@ public class MenuTests : ProgramRun
 		Assert.DoesNotContain("pnlCommonPopup", Play.Feed("click btnOk", "wait 1", "dump"));
 	}
 
-	// A notice whose Yes opens the mailbox: its action empties the popup queue before the notice is taken off it.
+	// A notice shown at once whose Yes opens the mailbox: its action empties the popup queue before the notice is
+	// taken off it.
 	[Fact]
 	public void MailboxNoticeAnsweredYesOpensTheMailbox()
 	{
-		UserRecord me = ToWorldMap(s => s.Catalogue.notices = new[] { new P_Popup { type = "Normal", buttonType = "YesNo", text = "Gifts are waiting.", actionType = "MAILBOX", eventId = "EV_MAIL", eventVal = "1" } });
+		UserRecord me = ToWorldMap(s => s.Catalogue.notices = new[] { new P_Popup { type = "Normal", buttonType = "YesNo", text = "Gifts are waiting.", actionType = "MAILBOX", eventId = "EV_MAIL", eventVal = "1", options = new Dictionary<string, string> { { "IMM", "1" } } } });
 		Assert.Contains("lblText \"Gifts are waiting.\"", Play.Feed("dump"));
 		string box = Play.Feed("click btnYes", "wait 1", "dump");
 		Assert.Contains("lblMessage \"Mailbox\"", box);

@@ -329,10 +329,10 @@ namespace lormevex
 						continue;
 					}
 					int timelimit = Util.GetInt (tmpArray [1]);
-					// HEART times are turned into seconds left and floored at 0. Other types are
-					// stored unchanged.
+					// HEART seconds left are added to realtimeSinceStartup, as the shoe time is, and
+					// a time already up is stored as 0. Other types are stored unchanged.
 					if(tmpArray [0] == "HEART")
-						timelimit = timelimit - Time.realtimeSinceStartup > 0 ? ((int)timelimit - (int)Time.realtimeSinceStartup) : 0;
+						timelimit = timelimit > 0 ? ((int)timelimit + (int)Time.realtimeSinceStartup) : 0;
 					eachdic.Add (key, (int)timelimit);
 				}
 				userMLStimeDic.Add (pair.Key, eachdic);
