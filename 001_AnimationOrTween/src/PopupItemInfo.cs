@@ -86,9 +86,7 @@ public class PopupItemInfo : UIPnlView {
         yield return new WaitForSeconds(0.5f);
         // Skips deactivation when Show ran again within the hide time.
         if(!stopHide) {
-            ReturnDepthOrder();
-            uiMgr.OffBackScreen(false);
-            this.gameObject.SetActive(false);
+            OffPnlView();
         }
     }
 

@@ -140,7 +140,7 @@ public class PopupManager : MonoBehaviour
 		}
 		
 		p.eventId 			= popupData.eventId;
-		p.eventVal 			= popupData.eventVal; 
+		p.eventVal 			= popupData.eventVal;
 				
 		// Inserted at the head and shown at once, even while another popup is open; the displaced
 		// popup stays queued with opened set, so it is not reshown when it becomes the head again.

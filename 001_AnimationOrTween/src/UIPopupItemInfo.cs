@@ -69,9 +69,7 @@ public class UIPopupItemInfo : UIPnlView {
 		yield return new WaitForSeconds(0.5f);
 		// Back screen and deactivation wait the same 0.5 s as the scale tween, so the shrink is
 		// visible before the panel disappears.
-		ReturnDepthOrder();
-		uiMgr.OffBackScreen(false);
-		this.gameObject.SetActive(false);
+		OffPnlView();
 	}
 
 	void SetInfo(string data) {
